@@ -1,0 +1,11 @@
+using UnityEngine;
+using Assets.garvoVo.ddMasterAV.Script.Utils;
+using Facepunch.Unity;
+
+/// <summary>
+/// Serializable so Unity can edit the Cat array in the inspector.
+/// </summary>
+[System.Serializable]
+public class CatSpot {
+    public GameObject[] Cat;
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+using garvoVo.BaseLogic.Assets.Scripts;
+
+/// <summary>
+/// Keeps a fixed horizontal world width whatever the screen aspect ratio.
+/// </summary>
+public class OrthographicCameraController : MonoBehaviour
+{
+	float resolution;
+	float orthoWidth = 14.56f;
+
+	void Awake () 
+	{ 
+		UpdateCamera();
+	}
+	
+	void Update ()
+	{
+		float newResolution = (float)Screen.width/(float)Screen.height;
+        // Recomputes only when the aspect ratio changes, for example on rotation or a window
+        // resize.
+        if (newResolution != resolution)
+        {
+			UpdateCamera();
+		}
+	}
+
+	void UpdateCamera()
+	{
+		resolution = (float)Screen.width/(float)Screen.height;
+		// Half-height = width times height over screen width; at 1920x1080 this gives
+		// 14.56*1080/1920 = 8.19.
+		GetComponent<Camera>().orthographicSize = orthoWidth/Screen.width*Screen.height;
+    }
+}

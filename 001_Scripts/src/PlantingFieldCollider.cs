@@ -1,0 +1,12 @@
+using garvoVo.BaseLogic.Assets.Scripts;
+using UnityEngine;
+
+/// <summary>
+/// Holds the flowerbed index and cell of a clickable planting cell.
+/// </summary>
+public class PlantingFieldCollider : MonoBehaviour
+{
+    public int FieldIndex;
+    public int X;
+    public int Y;
+}

@@ -1,0 +1,30 @@
+using System;
+using garvoVo.BaseLogic.garvoVoMessaging.Signals;
+using garvoVo.Logic.CXG.Model;
+
+namespace garvoVo.Logic.CXG.Messages.Signals
+{
+    /// <summary>
+    /// The signal form of a flowerpot placement request. It is keyed by GameId only and carries no
+    /// player id.
+    /// </summary>
+    [Serializable()]
+    public class RequestPlaceFlowerpotSignal : garvoVoBaseSignal<RequestPlaceFlowerpotSignal>
+    {
+        public RequestPlaceFlowerpotSignal()
+        {
+        }
+
+        public RequestPlaceFlowerpotSignal(Guid gameId,
+                                      Coordinate coordinate,
+                                      int flowerbedIndex)
+        {
+            GameId = gameId;
+            Coordinate = coordinate;
+            FlowerbedIndex = flowerbedIndex;
+        }
+
+        public Coordinate Coordinate { get; set; }
+        public int FlowerbedIndex { get; set; }
+    }
+}
