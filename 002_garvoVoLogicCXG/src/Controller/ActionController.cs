@@ -550,7 +550,7 @@ namespace garvoVo.Logic.CXG.Controller
                 CheckAndExecuteAction(lastAction, game, messageManager, dofollowup);
                 return;
             }
-            else if (game.GamePhase != GamePhase.GameEnded)
+            else if (game.GamePhase != GamePhase.EndPhase)
             {
 
                 game.RoundDescription.Clear();
@@ -1037,6 +1037,7 @@ namespace garvoVo.Logic.CXG.Controller
             {
                 game.RoundDescription.ReplyType = ReplyType.Integer;
                 game.RoundDescription.BooleanReply = list[0];
+                retractAction.Flowerpot = list[0];
 
                 {
                     messageManager.InteractionRetractScoringCube(game.Players[game.CurrentPlayer].Id, retractAction.Flowerpot, retractAction.Amount);

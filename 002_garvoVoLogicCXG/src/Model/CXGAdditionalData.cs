@@ -1,5 +1,6 @@
 using System;
 using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.MatchMaking;
 
 namespace garvoVo.Logic.CXG.Model
 {
@@ -7,7 +8,7 @@ namespace garvoVo.Logic.CXG.Model
     /// with this you can use additional data for the instancing of the game.
     /// </summary>
     [Serializable]
-    public class CXGAdditionalData : IAdditionalGameData
+    public class CXGAdditionalData : CustomGameDescription, IAdditionalGameData
     {
         /// <summary>
         /// Seed passed along when the game is set up.

@@ -1,0 +1,15 @@
+using System;
+
+namespace garvoVo.Logic.CXG.Model.Actions
+{
+    [Serializable]
+    public class RambleAction : CXGActionBase
+    {
+        public bool DidRamble { get; set; }
+
+        public RambleAction()
+        {
+            Type = ActionType.Ramble;
+        }
+    }
+}

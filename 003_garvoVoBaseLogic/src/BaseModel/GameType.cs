@@ -1,0 +1,13 @@
+using System;
+
+namespace garvoVo.BaseLogic.BaseModel
+{
+    [Serializable]
+    public enum GameType
+    {
+        Local,
+        Online,
+        Single,
+        TEST
+    }
+}
