@@ -247,7 +247,8 @@ namespace garvoVo.Logic.CXG.AI
         private double Position(Game copy, Guid playerId, int mark)
         {
             Player player = copy.Players[playerId];
-            // A scored bed counts as full; a fresh (empty) bed adds nothing yet.
+            // A bed counts what it would score; a scored bed counts as full, a fresh (empty) bed
+            // adds nothing yet.
             double value = weights[FilledCells] * 25 * copy.PlayedActionList.Skip(mark).Count(a => a.Type == ActionType.ScoreFlowerbed);
             foreach (int id in player.FlowerbedsIds)
             {
@@ -256,8 +257,11 @@ namespace garvoVo.Logic.CXG.AI
                     continue;
                 }
                 Flowerbed bed = copy.AllFlowerbeds[id];
+                int flowerpots = 0, plantCovers = 0;
+                FlowerbedController.GetScores(bed, ref flowerpots, ref plantCovers);
                 BB5x5 filled = bed.OccupiedBB | (bed.Darkside ? bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB : bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB);
-                value += weights[HardBorders] * BaseAILogic.CountHardBorders(bed)
+                value += weights[FlowerpotLevels] * flowerpots + weights[PlantCoverLevels] * plantCovers
+                       + weights[HardBorders] * BaseAILogic.CountHardBorders(bed)
                        + weights[SoftBorders] * BaseAILogic.CountSoftBorders(bed)
                        + weights[Singletons] * BB5x5.NumSingletons(filled)
                        + weights[FilledCells] * BB5x5.bitcount(filled);

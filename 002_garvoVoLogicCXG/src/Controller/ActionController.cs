@@ -1479,7 +1479,6 @@ namespace garvoVo.Logic.CXG.Controller
                 game.RoundDescription.EnqueuedActions.RemoveAt(game.RoundDescription.EnqueuedActions.Count - 1);
             }
             game.GamePhase = GamePhase.StartTurnPhase;
-            game.Placed = false;
 
         }
 
