@@ -1,6 +1,4 @@
 using UnityEngine;
-using Assets.garvoVo.ddMasterAV.Script.Utils;
-using Facepunch.Unity;
 
 /// <summary>
 /// Serializable so Unity can edit the Cat array in the inspector.

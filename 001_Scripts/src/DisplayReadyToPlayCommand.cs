@@ -2,8 +2,6 @@ using Assets.Scripts.Bridges;
 using Assets.Scripts.Commands;
 using Assets.Scripts.GameScreen;
 using garvoVo.BaseLogic.MatchMaking;
-using garvoVo.Logic.CXG.Bridges;
-using garvoVo.Logic.CXG.Memento;
 using garvoVo.Logic.CXG.Model;
 using Promises;
 using System;

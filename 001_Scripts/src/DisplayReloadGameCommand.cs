@@ -2,7 +2,6 @@ using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Commands;
 using Assets.Scripts.GameScreen;
 using garvoVo.Logic.CXG.AI;
-using garvoVo.Logic.CXG.Memento;
 using garvoVo.Logic.CXG.Model;
 using Promises;
 using UnityEngine;

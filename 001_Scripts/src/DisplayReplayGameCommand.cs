@@ -5,10 +5,8 @@ using garvoVo.BaseLogic.BaseModel;
 using garvoVo.BaseLogic.Social;
 using Assets.Scripts.Commands;
 using Assets.Scripts.GameScreen;
-using garvoVo.Logic.CXG.Memento;
 using garvoVo.Logic.CXG.Model;
 using garvoVo.Logic.CXG.Controller;
-using garvoVo.Logic.CXG.ReplayV2;
 using System.Collections.Generic;
 
 /// <summary>

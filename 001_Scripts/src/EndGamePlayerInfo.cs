@@ -2,11 +2,9 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using zfBase;
 using Assets.Scripts.GameScreen;
 using garvoVo.Logic.CXG.Model;
 using garvoVo.BaseLogic.Mechanics.ELO_Rating;
-using Assets.Scripts.AuthenticationMethods;
 
 public class EndGamePlayerInfo : MonoBehaviour {
 

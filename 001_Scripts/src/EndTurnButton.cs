@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using zfBase;
 using Assets.Scripts.GameScreen;
 
 public class EndTurnButton : zfMonoBehaviourSingleton<EndTurnButton> {

@@ -96,7 +96,7 @@ public class FlowerBedGO : MonoBehaviour
 			piece.transform.localScale = Vector3.one;
 			piece.transform.localRotation = Quaternion.identity;
 			
-			piece.GetComponent<TileGO>().DoInstantOrientation(pieceTuple.Orientation, pieceTuple.Flipped);
+			piece.GetComponent<TileGO>().DoInstantOrientation(pieceTuple.Orientation, pieceTuple.Flipped, null);
 			piece.GetComponent<PuzzlePieceDragHandler>().DragTriggerDir = DragTriggerDir.None;
 			// Add throws on a duplicate PieceId, so each piece may appear only once per bed.
 			pieceSpots.Add(pieceTuple.PieceId, spot);
@@ -611,7 +611,7 @@ public class FlowerBedGO : MonoBehaviour
 				.localEulerAngles(Vector3.up * rotFactor, false);
 		}
 		else {
-			piece.DoOrientation(orientation, flipped);
+			piece.DoOrientation(orientation, flipped, null);
 		}
 
 		// disable mouse input

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using _GarvoVoLibs;
-using Assets.garvoVo.ddMasterAV.Script.Utils;
 using garvoVo.Logic.CXG;
 using garvoVo.Logic.CXG.Model;
-using Facepunch.Unity;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,15 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using _GarvoVoLibs;
-using Assets.garvoVo.ddMasterAV.Script.Utils;
 using Assets.Scripts.GameScreen;
-using Assets.Scripts.Shared;
 using garvoVo.Logic.CXG.Model;
-using Facepunch.Unity;
 using Promises;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 
 /// <summary>
 /// Drives the path preview, the flowerbed minimap, the beehive tokens and the round counter.

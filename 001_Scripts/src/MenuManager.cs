@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Facebook.Unity;
-using Facebook.Unity.Example;
 using Newtonsoft.Json.Linq;
 using garvoVo.Logic.CXG.Model;
 

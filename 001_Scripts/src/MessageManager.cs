@@ -2,7 +2,6 @@ using Assets._GarvoVoLibs.Net.SignalRHubs;
 using Assets.Scripts.CXGHubs;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.CXG.Controller;
-using garvoVo.Logic.CXG.CubeCarry;
 using garvoVo.Logic.CXG.Messages;
 using garvoVo.Logic.CXG.Messages.Messages;
 using garvoVo.Logic.CXG.Model;
@@ -17,7 +16,6 @@ using _GarvoVoSharedScripts.MessageManagerNamespace;
 using Assets.Scripts;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.Commands;
-using Stores;
 
 /// <summary>
 /// Bridges the shared game logic and the network. Request* methods send this client's moves out.

@@ -105,7 +105,7 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 				float localEulerAnglesY = spot.localEulerAngles.y;
 
 				//add move highlights when its your turn
-				if (!data.Data.Placed && data.Data.GamePhase == GamePhase.NurseryDistribution && data.LocalPlayers.Contains(data.Data.CurrentPlayer))
+				if (!data.Data.Placed && data.Data.GamePhase == GamePhase.PlantingPhase && data.LocalPlayers.Contains(data.Data.CurrentPlayer))
 				{
 					if (piecesFromCurrentGardnerPos.Contains(nursery.Pieces[i, j]))
 					{
@@ -351,7 +351,7 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 
 	/// <summary>
 	/// A tile can be dragged only when it is offered from the gardener's position, nothing has been
-	/// placed yet, the phase is NurseryDistribution and the current player is local.
+	/// placed yet, the phase is PlantingPhase and the current player is local.
 	/// </summary>
 	public void EnableNurseryFlowers()
 	{
@@ -360,7 +360,7 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 		
 		foreach (TileGO dpmb in GetComponentsInChildren<TileGO>())
 		{
-			dpmb.GetComponent<PuzzlePieceDragHandler>().enabled = piecesFromCurrentGardnerPos.Contains(dpmb.PieceIndex) && !data.Data.Placed && data.Data.GamePhase == GamePhase.NurseryDistribution && data.LocalPlayers.Contains(data.Data.CurrentPlayer);
+			dpmb.GetComponent<PuzzlePieceDragHandler>().enabled = piecesFromCurrentGardnerPos.Contains(dpmb.PieceIndex) && !data.Data.Placed && data.Data.GamePhase == GamePhase.PlantingPhase && data.LocalPlayers.Contains(data.Data.CurrentPlayer);
 		}
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using I2.Loc;
-using garvoVo.BaseLogic.Assets.Scripts;
 using garvoVo.Logic.CXG.Model;
 
 /// <summary>

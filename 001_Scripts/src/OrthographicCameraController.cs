@@ -1,5 +1,4 @@
 using UnityEngine;
-using garvoVo.BaseLogic.Assets.Scripts;
 
 /// <summary>
 /// Keeps a fixed horizontal world width whatever the screen aspect ratio.

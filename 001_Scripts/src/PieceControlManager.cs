@@ -1,10 +1,7 @@
 using _GarvoVoLibs;
 using Assets.Scripts.GameScreen;
-using garvoVo.BaseLogic.Assets.Scripts;
 using garvoVo.Logic.CXG.Controller;
 using garvoVo.Logic.CXG.Model;
-using Holoville.HOTween;
-using Holoville.HOTween.Core;
 using Promises;
 using System.Collections.Generic;
 using System.Linq;
@@ -246,7 +243,7 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
                 // If this pot is the action the round still requires and nothing has been placed
                 // yet, the end-turn button stays inactive.
                 if (game.RoundDescription.ActionToComplete == null
-                    || game.RoundDescription.ActionToComplete.Type != garvoVo.Logic.CXG.Model.Actions.ActionType.PlaceFlowerPot
+                    || game.RoundDescription.ActionToComplete.Type != garvoVo.Logic.CXG.Model.Actions.ActionType.PlaceFlowerpot
                     || game.Placed)
                 {
                     EndTurnButton.Instance.Activate();

@@ -1,4 +1,3 @@
-using garvoVo.BaseLogic.Assets.Scripts;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Assets.Scripts.GameScreen;
-using GalleLix.Util;
 using garvoVo.Logic.CXG.Model;
 using Promises;
 using UnityEngine;

@@ -62,8 +62,8 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IBeginDragHandler, IDragHan
 
         Game g = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data;
 
-        // A pending action other than EndRound or PassRound blocks dragging.
-        if (g.RoundDescription.ActionToComplete != null && g.RoundDescription.ActionToComplete.Type != ActionType.EndRound && g.RoundDescription.ActionToComplete.Type != ActionType.PassRound)
+        // A pending action other than a tile placement blocks dragging.
+        if (g.RoundDescription.ActionToComplete != null && g.RoundDescription.ActionToComplete.Type != ActionType.PlacePiece)
         {
             return;
         }

@@ -47,12 +47,12 @@ public class TokenDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, 
             }
         }
 
-        // No drag is allowed while a FEEDCATMSG or GARDENPATH action is still waiting to be
+        // No drag is allowed while a Ramble or RefillGardenPath action is still waiting to be
         // completed.
         if (GameHolder.Instance.GetCurrentGameData().Data.RoundDescription.ActionToComplete != null)
         {
-            if (GameHolder.Instance.GetCurrentGameData().Data.RoundDescription.ActionToComplete.Type == ActionType.FEEDCATMSG ||
-                GameHolder.Instance.GetCurrentGameData().Data.RoundDescription.ActionToComplete.Type == ActionType.GARDENPATH)
+            if (GameHolder.Instance.GetCurrentGameData().Data.RoundDescription.ActionToComplete.Type == ActionType.Ramble ||
+                GameHolder.Instance.GetCurrentGameData().Data.RoundDescription.ActionToComplete.Type == ActionType.RefillGardenPath)
             { return; }
         }
 

@@ -7,11 +7,7 @@ using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.CXG.Controller;
 using garvoVo.Logic.CXG.Messages.Messages;
 using garvoVo.Logic.CXG.Model;
-using DG.Tweening;
-using TMPro;
 using UnityEngine;
-using UnityEngine.Advertisements;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 
  namespace Assets.Scripts{

@@ -1,9 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.GameScreen;
-using ChaosLogic.Util;
-using DG.Tweening;
 using garvoVo.Logic.CXG.Model;
-using Stores;
 using Object = UnityEngine.Object;
 using Promises;
 

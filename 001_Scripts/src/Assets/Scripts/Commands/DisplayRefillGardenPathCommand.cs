@@ -2,7 +2,6 @@ using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.GameScreen;
 using garvoVo.Logic.CXG.Model;
 using garvoVo.Logic.CXG.Model.Actions;
-using HutongGames.PlayMaker;
 using Promises;
 using System;
 using System.Linq;

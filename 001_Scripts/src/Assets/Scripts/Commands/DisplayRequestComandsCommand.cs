@@ -1,5 +1,4 @@
 using Assets.Scripts.GameScreen;
-using garvoVo.Logic.CXG.Bridges;
 using garvoVo.Logic.CXG.Controller;
 using garvoVo.Logic.CXG.Model;
 using Promises;

@@ -6,11 +6,9 @@ using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.CXG.AI;
 using garvoVo.Logic.CXG.Controller;
 using garvoVo.Logic.CXG.Model;
-using garvoVo.Logic.CXG.OnlineBehaviour;
 using garvoVo.Logic.CXG;
 using Promises;
 using UnityEngine;
-using zAssembler;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.GameScreen;
 
@@ -257,7 +255,7 @@ namespace Assets.Scripts.Commands
 
 			// Replaces the flowerbeds made by StartGame. Indices 1 to 5 are used below. Each
 			// player gets two beds and bed 4 is central, each initialized once after assignment.
-			g.AllFlowerbeds = GameComponentsCreator.CreateFlowerbeds(5);	
+			g.AllFlowerbeds = GameComponentsCreator.CreateFlowerbeds(5, null);	
 			g.Players[player].FlowerbedsIds[0] = 3;
 			FlowerbedController.InitializeFlowerbed(g.AllFlowerbeds[3], false);
 			g.Players[player].FlowerbedsIds[1] = 5;

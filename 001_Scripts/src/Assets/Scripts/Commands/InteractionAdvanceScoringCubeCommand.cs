@@ -1,10 +1,8 @@
 using garvoVo.BaseLogic.BaseController;
 using garvoVo.Logic.CXG.Controller;
 using garvoVo.Logic.CXG.Model;
-using garvoVo.Logic.CXG.OnlineBehaviour;
 using Promises;
 using System;
-using zAssembler;
 using _GarvoVoLibs;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.GameScreen;
@@ -76,7 +74,7 @@ namespace Assets.Scripts.Commands
                         AIHolder._.SelectedAI(playernumber).AI.AdvanceScoringCube(GameHolder._.GetCurrentGameData().Data, MessageManager.Instance, PlayerId, Flowerpot, Amount);
                     }
                     catch (System.Exception ex) {
-                        _GarvoVoLibs.Db.LogException(ex.Message, ex);
+                        global::_GarvoVoLibs.Db.LogException(ex.Message, ex);
                     }
                 });
             }

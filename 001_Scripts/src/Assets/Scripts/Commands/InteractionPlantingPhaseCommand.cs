@@ -5,7 +5,6 @@ using garvoVo.Logic.CXG.AI;
 using garvoVo.Logic.CXG.Model;
 using Assets.Scripts.AIBehaveRuntime;
 using Assets.Scripts.GameScreen;
-using ChaosLogic.Util;
 using Promises;
 using UnityEngine;
 

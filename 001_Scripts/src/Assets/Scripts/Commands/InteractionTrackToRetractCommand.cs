@@ -61,7 +61,7 @@ namespace Assets.Scripts.Commands
                     }
                     catch (Exception ex)
                     {
-                        _GarvoVoLibs.Db.LogException(ex.Message, ex);
+                        global::_GarvoVoLibs.Db.LogException(ex.Message, ex);
                     }
                 });
                 

@@ -3,18 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using Assets.Scripts.AIBehaveRuntime;
-using Assets.Scripts.Clubhouse;
-using Assets.Scripts.Clubhouse.Model;
-using Assets.Scripts.GameScreen.Delegates;
-using Assets.Scripts.Game_Objects;
-using Assets.Scripts.Helper;
-using Assets.Scripts.MenuScreen;
-using Assets.Scripts.MenuScreen.Delegates;
-using Assets.Scripts.MessageBox;
-using Assets.Scripts.Net;
-using Assets.Scripts.Shared;
-using Assets.Scripts.Shared.DesignlanguageObjects;
-using Assets.Scripts.Shop;
 using garvoVo.BaseLogic;
 using garvoVo.Logic.CXG.AI;
 using garvoVo.Logic.CXG.Model;
@@ -753,13 +741,13 @@ namespace Assets.Scripts.GameScreen {
                 InitGameScreen(false, false, LastStadium.Id);
 
                 zfMonoBehaviourSingleton<zfTransitionQueueManager>._.Play("PlayStart");
-                // Undo can resume only from the planting phase or a pending RETRACT_SCORING_CUBE
+                // Undo can resume only from the planting phase or a pending RetractScoringCube
                 // action. Any other pending action throws, and reverting is then left true, which
                 // blocks later undos.
                 if (LastStadium.RoundDescription.ActionToComplete == null) {
                     zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionPlantingPhase(LastStadium.CurrentPlayer);
                 }
-                else if (LastStadium.RoundDescription.ActionToComplete.Type == ActionType.RETRACT_SCORING_CUBE) {
+                else if (LastStadium.RoundDescription.ActionToComplete.Type == ActionType.RetractScoringCube) {
                     Assets.Scripts.Commands.InteractionRetractScoringCubeCommand.DoInOne = false;
 
                     var casted = (RetractScoringCubeAction)LastStadium.RoundDescription.ActionToComplete;
@@ -804,7 +792,7 @@ namespace Assets.Scripts.GameScreen {
             // add-friend for someone who is not yet a friend and not yourself, or accept/reject
             // for a request not yet accepted. Local games open the profile with no friend buttons
             // and flag AI players.
-            if (gameData.Data.MetaGameInfos.GameType != garvoVo.BaseLogic.BaseModel.GameType.LOCAL) {
+            if (gameData.Data.MetaGameInfos.GameType != garvoVo.BaseLogic.BaseModel.GameType.Local) {
                 var userid = zfMonoBehaviourSingleton<AccountInformationHolder>.Instance.Id;
                 zfMonoBehaviourSingleton<ProfileRepo>.Instance.Friends(userid).Done((infos) => {
                     garvoVo.BaseLogic.Profile.FriendInfo info;

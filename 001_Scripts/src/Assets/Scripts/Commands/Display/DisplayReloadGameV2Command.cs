@@ -5,7 +5,6 @@ using garvoVo.BaseLogic.MatchMaking;
 using garvoVo.BaseLogic.Social;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using garvoVo.Logic.CXG.Controller;
-using garvoVo.Logic.CXG.Memento;
 using garvoVo.Logic.CXG.Model;
 using garvoVo.Logic.CXG.Model.Actions;
 using Promises;
@@ -95,8 +94,7 @@ namespace Assets.Scripts.Commands.Display
 
          protected override void DisplayEndGame()
          {
-             ScoresManager.Instance.Init(game, true);
-             MainGameScreenManager.Instance.DisplayEndGame();
+             GameOverScreen.Instance.GameOver();
              MainGameScreenManager.Instance.MenuTweener.StartTransition("Exit");
          }
     }

@@ -1,0 +1,92 @@
+using System;
+using Assets._GarvoVoSharedScripts.MessageManagerNamespace;
+using Assets.Scripts.Commands;
+using Assets.Scripts.GameScreen;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.Logic.Base.garvoVoMessaging;
+using Promises;
+
+/// <summary>
+/// Opens a game from its record: a fresh game is built from the additional data it was created
+/// with, every recorded message is replayed onto it, and the rebuilt game becomes the open game.
+/// A finished game shows its end screen; otherwise the current turn resumes.
+/// </summary>
+public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics> : ICommand where TGame : IBaseGameBase
+{
+    private readonly TGame recorded;
+    private readonly bool isLocal;
+    protected TGame game;
+
+    protected ReloadMessageManagerBase<TGame> ReloadMessageManager { get; set; }
+
+    protected DisplayReloadGameV2CommandBase(TGame game, bool isLocal)
+    {
+        recorded = game;
+        this.isLocal = isLocal;
+    }
+
+    public Promise<Exception> Execute()
+    {
+        var def = new Deferred<Exception>();
+        try
+        {
+            game = CreateGameFromAddtionalData(recorded);
+            StartGame(game);
+            foreach (var step in recorded.GetAllTurnSteps())
+            {
+                foreach (garvoVoMessageBase action in step.Actions)
+                    HandleReloadMessageManagerMessage(action);
+            }
+            game.NetworkGameInfos = recorded.NetworkGameInfos;
+            game.TurnSteps = recorded.TurnSteps;
+
+            var data = new GameData<TGame, TPlayer, TStatistics> { Data = game, IsLocal = isLocal };
+            GameScreenOpener.SeatPlayers(data);
+            var holder = GameHolderBase<TGame, TPlayer, TStatistics>.Instance;
+            holder.Games[game.Id] = data;
+            holder.CurrentGameGuid = game.Id;
+            GameScreenOpener.InitAISeats(game, data.AiPlayers, InitAI);
+
+            MainGameScreenManager.Instance.Reloading = true;
+            GameScreenOpener.Open(game.Id, true, () =>
+            {
+                MainGameScreenManager.Instance.Reloading = false;
+                AdditonalSetup();
+                AdditionalStartGameAnimations().Done(() =>
+                {
+                    if (game.MetaGameInfos.GameEnded)
+                        DisplayEndGame();
+                    else
+                        DisplayReloadedGame();
+                    def.Resolve();
+                });
+            });
+        }
+        catch (Exception ex)
+        {
+            def.Reject(ex);
+        }
+        return def.Promise();
+    }
+
+    protected abstract TGame CreateGameFromAddtionalData(TGame game);
+
+    protected abstract void StartGame(TGame game);
+
+    protected abstract void HandleReloadMessageManagerMessage(garvoVoMessageBase action);
+
+    protected abstract void InitAI(int index);
+
+    protected abstract void AdditonalSetup();
+
+    protected abstract Promise AdditionalStartGameAnimations();
+
+    protected abstract void DisplayReloadedGame();
+
+    protected abstract void DisplayEndGame();
+
+    public string MessageAsString()
+    {
+        return "Reload game " + recorded.Id;
+    }
+}
