@@ -9,7 +9,8 @@ using Promises;
 /// <summary>
 /// Opens a game from its record: a fresh game is built from the additional data it was created
 /// with, every recorded message is replayed onto it, and the rebuilt game becomes the open game.
-/// A finished game shows its end screen; otherwise the current turn resumes.
+/// A finished game shows its end screen; otherwise the current turn resumes. A loading block shown
+/// while the game was fetched is lifted once the game is on screen.
 /// </summary>
 public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics> : ICommand where TGame : IBaseGameBase
 {
@@ -51,6 +52,8 @@ public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics
             GameScreenOpener.Open(game.Id, true, () =>
             {
                 MainGameScreenManager.Instance.Reloading = false;
+                if (LoadingBlockerManager.Instance != null)
+                    LoadingBlockerManager.Instance.HideBlock();
                 AdditonalSetup();
                 AdditionalStartGameAnimations().Done(() =>
                 {

@@ -1,28 +1,12 @@
-// Stand-in for the TrashMan object pool (prime31): spawn clones the prefab or reuses a despawned
-// copy of it; despawn deactivates the object and keeps it for reuse.
-using System.Collections.Generic;
+// Stand-in for the TrashMan object pool (prime31) with no recycle bins set up in the scene: spawn
+// clones the prefab; despawn takes the object out of its parent, deactivates and destroys it.
 using UnityEngine;
 
 public static class TrashMan
 {
-    private static readonly Dictionary<GameObject, Stack<GameObject>> pools = new Dictionary<GameObject, Stack<GameObject>>();
-    private static readonly Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
-
     public static GameObject spawn(GameObject go, Vector3? position = null, Quaternion? rotation = null)
     {
-        GameObject obj = null;
-        if (pools.TryGetValue(go, out var pool))
-        {
-            while (obj == null && pool.Count > 0)
-            {
-                obj = pool.Pop();
-            }
-        }
-        if (obj == null)
-        {
-            obj = Object.Instantiate(go);
-            prefabOf[obj] = go;
-        }
+        var obj = Object.Instantiate(go);
         if (position.HasValue)
         {
             obj.transform.position = position.Value;
@@ -38,22 +22,11 @@ public static class TrashMan
     public static void despawn(GameObject go)
     {
         go.SetActive(false);
-        if (prefabOf.TryGetValue(go, out var prefab))
-        {
-            if (!pools.TryGetValue(prefab, out var pool))
-            {
-                pools[prefab] = pool = new Stack<GameObject>();
-            }
-            if (!pool.Contains(go))
-            {
-                pool.Push(go);
-            }
-        }
+        go.transform.SetParent(null);
+        Object.Destroy(go);
     }
 
     internal static void Clear()
     {
-        pools.Clear();
-        prefabOf.Clear();
     }
 }

@@ -31,7 +31,7 @@ namespace UnityEngine
         }
 
         // Start for new components, Update, Go tweens, coroutines, Run.After timers, then pending
-        // destroys, all by the time advanced by deltaTime.
+        // destroys, all by the time advanced by deltaTime. Exceptions from scripts are logged.
         public static void Frame(float deltaTime)
         {
             frameCount++;
@@ -43,14 +43,14 @@ namespace UnityEngine
                 if (mb.awoken && !mb.started && Runs(mb))
                 {
                     mb.started = true;
-                    mb.Send("Start");
+                    Guard(() => mb.Send("Start"));
                 }
             }
             foreach (var mb in live)
             {
                 if (mb.started && Runs(mb))
                 {
-                    mb.Send("Update");
+                    Guard(() => mb.Send("Update"));
                 }
             }
             AbstractGoTween[] running;
@@ -60,7 +60,9 @@ namespace UnityEngine
             }
             foreach (var tween in running)
             {
-                if (tween.Advance(deltaTime))
+                bool done = true;
+                Guard(() => done = tween.Advance(deltaTime));
+                if (done)
                 {
                     lock (gate)
                     {
@@ -73,7 +75,10 @@ namespace UnityEngine
                 if (!c.finished && c.lastFrame != frameCount && !c.owner.destroyed && c.owner.gameObject.activeInHierarchy)
                 {
                     c.lastFrame = frameCount;
-                    c.Step();
+                    if (!Guard(c.Step))
+                    {
+                        c.finished = true;
+                    }
                 }
                 if (c.finished || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy)
                 {
@@ -92,7 +97,7 @@ namespace UnityEngine
             }
             foreach (var timer in due)
             {
-                timer.action();
+                Guard(timer.action);
             }
             foreach (var d in destroys.Where(t => t.due <= now + Epsilon).ToArray())
             {
@@ -109,6 +114,22 @@ namespace UnityEngine
                 {
                     d.obj.destroyed = true;
                 }
+            }
+        }
+
+        // As in Unity, an exception thrown by a script's Start or Update, a tween, coroutine or timer
+        // callback is logged and the frame goes on (a failing tween or coroutine stops).
+        private static bool Guard(Action action)
+        {
+            try
+            {
+                action();
+                return true;
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                return false;
             }
         }
 

@@ -6,7 +6,8 @@ using Promises;
 namespace Assets.Scripts.Commands.Requests
 {
     /// <summary>
-    /// Fetches a game from the server and opens it in place of the one on screen.
+    /// Fetches a game from the server and opens it in place of the one on screen; a game the
+    /// server does not hold fails the command, so the queues go on.
     /// </summary>
     public abstract class RequestChangeGameCommandBase : ICommand
     {
@@ -32,7 +33,7 @@ namespace Assets.Scripts.Commands.Requests
                 {
                     def.Reject(ex);
                 }
-            });
+            }).Fail(() => def.Reject(new Exception("The server does not hold game " + gameId)));
             return def.Promise();
         }
 

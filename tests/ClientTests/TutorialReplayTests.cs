@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Linq;
+using Assets.Scripts.Commands;
+using ClientHost;
+using garvoVo.BaseLogic.BaseModel;
+using garvoVo.BaseLogic.MatchMaking;
+using garvoVo.Logic.CXG.AI;
+using garvoVo.Logic.CXG.Controller;
+using garvoVo.Logic.CXG.Messages.Messages;
+using garvoVo.Logic.CXG.Model;
+using UnityEngine;
+using Xunit;
+
+namespace ClientTests
+{
+    [Collection("Client")]
+    public class TutorialReplayTests
+    {
+        private static string TutorialText
+        {
+            get { return TutorialScreenManager.Instance.Content.text; }
+        }
+
+        private static string Counter
+        {
+            get { return TopPanelManager.Instance.TutorialState.text; }
+        }
+
+        [Fact]
+        public void TutorialMenuGreysFinishedLessonsAndTheLessonAdvancesOnClick()
+        {
+            var s = Client.Build();
+            PlayerPrefs.SetInt("Tutorial1", 1);
+            var menu = TutorialMenuManager.Instance;
+            menu.Init();
+            Assert.Equal(new Color(.5f, .5f, .5f), menu.TutorialImage1.color);
+            Assert.Equal(Color.white, menu.TutorialImage0.color);
+
+            menu.StartTutorial0();
+            Assert.True(s.RunUntil(() => TutorialText == "tut000", 20));
+            Assert.Equal("1/12", Counter);
+            Assert.True(s.Screen.InTutorial);
+            Assert.False(s.Menu.gameObject.activeSelf);
+            Assert.Equal(new[] { "Local Player", "Alfred" }, Scene.Game.PlayerGuidsSorted.Select(id => Scene.Game.Players[id].Name));
+            Assert.Equal(GamePhase.PlantingPhase, Scene.Game.GamePhase);
+
+            s.Tutorial.Clicked();
+            Assert.True(s.RunUntil(() => TutorialText == "tut001", 5));
+            Assert.Equal("2/12", Counter);
+        }
+
+        [Theory]
+        [InlineData(1, "tut100", "1/15")]
+        [InlineData(2, "tut200", "1/13")]
+        [InlineData(3, "tut300", "1/9")]
+        public void CheckpointLessonsStartAtTheirFirstStep(int lesson, string text, string counter)
+        {
+            var s = Client.Build();
+            typeof(TutorialMenuManager).GetMethod("StartTutorial" + lesson).Invoke(TutorialMenuManager.Instance, null);
+            Assert.True(s.RunUntil(() => TutorialText == text, 20));
+            Assert.Equal(counter, Counter);
+            var game = Scene.Game;
+            var human = game.PlayerGuidsSorted[0];
+            if (lesson == 1)
+                Assert.Equal(-1, game.Nursery.Pieces[2, 0]);
+            if (lesson == 2)
+                Assert.Equal(5, game.AllFlowerbeds[game.Players[human].FlowerbedsIds[0]].PieceTuples.Count);
+            Assert.Equal(human, game.CurrentPlayer);
+        }
+
+        [Fact]
+        public void LessonEndOffersTheNextLessonAndExitAsksFirst()
+        {
+            var s = Client.Build();
+            TutorialMenuManager.Instance.StartTutorial1();
+            Assert.True(s.RunUntil(() => TutorialText == "tut100", 20));
+            var yesNo = YesNoActionPanelManager.Instance;
+
+            s.Screen.TutorialStep = 115;
+            s.Screen.AdvanceTutorial();
+            Assert.True(yesNo.Panel.activeSelf);
+            Assert.Equal("ContinueTutorial", yesNo.Text.text);
+            yesNo.YesClicked();
+            Assert.True(s.RunUntil(() => TutorialText == "tut200", 20));
+
+            s.Tutorial.ExitClicked();
+            Assert.Equal("EndTutorialText", yesNo.Text.text);
+            yesNo.NoClicked();
+            s.Run(1);
+            Assert.True(s.GameScreen.activeSelf);
+            s.Tutorial.ExitClicked();
+            yesNo.YesClicked();
+            Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf && s.Menu.MainPanel.activeSelf, 10));
+            Assert.Equal(Guid.Empty, GameHolder.Instance.CurrentGameGuid);
+        }
+
+        [Fact]
+        public void HelpVideoOpensOnlyForTheRightParentalLockAnswer()
+        {
+            var s = Client.Build();
+            var lockPanel = ParentalLockManager.Instance;
+            var log = new StringWriter();
+            var output = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                TutorialMenuManager.Instance.StartTutorial4();
+                Assert.True(lockPanel.Panel.activeSelf);
+                int answer = lockPanel.Question.text.Split(' ').Where(w => w.All(char.IsDigit)).Select(int.Parse).Aggregate((a, b) => a * b);
+                lockPanel.Answer(answer + 1);
+                Assert.False(lockPanel.Panel.activeSelf);
+                Assert.DoesNotContain("OpenURL", log.ToString());
+
+                TutorialMenuManager.Instance.StartTutorial4();
+                lockPanel.Answer(lockPanel.Question.text.Split(' ').Where(w => w.All(char.IsDigit)).Select(int.Parse).Aggregate((a, b) => a * b));
+                Assert.Contains("OpenURL: https://www.youtube.com/watch?v=X2CArqvmEqg", log.ToString());
+
+                ParameterHolder.Instance.ParentalLockOn = false;
+                I2.Loc.LocalizationManager.CurrentLanguage = "German (Germany)";
+                TutorialMenuManager.Instance.StartTutorial4();
+                Assert.Contains("OpenURL: https://www.youtube.com/watch?v=oV1aE126fL8&t=5s", log.ToString());
+            }
+            finally
+            {
+                Console.SetOut(output);
+                I2.Loc.LocalizationManager.CurrentLanguage = "English";
+            }
+        }
+
+        [Fact]
+        public void ReplayShowsTheRecordedMovesThenTheEnd()
+        {
+            var s = Client.Build();
+            var seats = new[] { "Anna", "Ben" }.Select(n => new garvoVo.BaseLogic.Social.PlayerIdNamePic { Id = Guid.NewGuid(), Name = n, ImageUrl = n }).ToList();
+            var id = Guid.NewGuid();
+            var recorded = GameLogicController.CreateNewGame(GameType.TEST, id, 30, seats, CustomGameTimeoutMode.Disabled, 7);
+            new GameLogicController().StartGame(recorded, new CXGDummyMessageManager());
+            var first = seats[0].Id;
+            var move = Online.QuietMove(recorded, first);
+            var data = new GameReplayData { GameId = id, Version = "1.0", AdditionalGameData = new CXGAdditionalData { RandomSeed = 7 } };
+            foreach (var seat in seats)
+            {
+                data.PlayerOrder.Add(seat.Id);
+                data.PlayerDict[seat.Id] = new ReplayPlayer { Name = seat.Name, ProfilePic = seat.ImageUrl };
+            }
+            data.TurnSteps.Add(new TurnStep());
+            data.TurnSteps[0].Actions.Add(new RequestPlaceFlowerTileMessage(first, move.pieceId, move.orientation, move.flipped, move.startCoordinate, move.flowerbedIndex, move.nurseryCoordinate) { GameId = id });
+            data.TurnSteps[0].Actions.Add(new RequestEndTurnMessage(first) { GameId = id });
+
+            MessageManager.Instance.TryDisplay(new DisplayReplayGameCommand(data));
+            Assert.True(s.RunUntil(() => s.GameOverShown, 30));
+            var game = Scene.Game;
+            Assert.True(ReplayManager.Instance.gameObject.activeSelf);
+            Assert.Contains(game.AllFlowerbeds[game.Players[first].FlowerbedsIds[move.flowerbedIndex]].PieceTuples, t => t.PieceId == move.pieceId);
+            Assert.Equal(seats[1].Id, game.CurrentPlayer);
+            Assert.True(game.MetaGameInfos.GameEnded);
+
+            s.Screen.ToMainMenuClicked();
+            Assert.True(ReplayManager.Instance.Paused);
+            Assert.False(ReplayManager.Instance.Controls.activeSelf);
+        }
+    }
+}
