@@ -145,9 +145,16 @@ namespace ClientTests
                     s.Settle();
                     int after = player.FlowerpotsScorers.Sum() + player.PlantCoversScorers.Sum();
                     Assert.True(retract ? after < before : after > before, action.Type + " " + buttons[0].name);
-                    if (retract)
-                        retracts++;
-                    else
+                    if (retract && retracts++ == 0)
+                    {
+                        // undo goes back to the start of the turn, where the retract is pending again
+                        Assert.True(Scene.Click(s.Screen.Undo));
+                        Assert.True(s.RunUntil(() => Scene.Game != game && s.Idle && Scene.ScoringButtons(s.InfoOf(me)).Count > 0, 20));
+                        game = Scene.Game;
+                        Assert.IsType<RetractScoringCubeAction>(game.RoundDescription.ActionToComplete);
+                        Assert.Equal(before, game.Players[me].FlowerpotsScorers.Sum() + game.Players[me].PlantCoversScorers.Sum());
+                    }
+                    else if (!retract)
                         advances++;
                 }
                 else if (human.Step())
@@ -260,6 +267,23 @@ namespace ClientTests
             Assert.Equal(new[] { recorded.CurrentPlayer }, Scene.Data.LocalPlayers);
             Assert.Contains(game.AllFlowerbeds[game.Players[first].FlowerbedsIds[move.flowerbedIndex]].PieceTuples, t => t.PieceId == move.pieceId);
             Assert.True(Client.ReadyToPlant(s));
+        }
+
+        // Job 21: a recorded game that has ended reloads straight to its end screen.
+        [Fact]
+        public void RecordedFinishedGameReloadsToItsEndScreen()
+        {
+            var players = Enumerable.Range(0, 2).Select(i => new PlayerIdNamePic { Id = Guid.NewGuid(), Name = "P" + i }).ToList();
+            var setup = new CXGAdditionalData { GameType = GameType.Online, GameId = Guid.NewGuid(), TurnTimeInMinutes = 60, SortedPlayerNamePairs = players, CustomGameTimeoutMode = CustomGameTimeoutMode.CanBeIgnored, RandomSeed = 5 };
+            var recorded = GameLogicController.CreateNewGame(setup.GameType, setup.GameId, 60, players, setup.CustomGameTimeoutMode, 5);
+            recorded.NetworkGameInfos = new NetworkGameInfos { AdditionalGameData = setup };
+            recorded.TurnSteps = new List<TurnStep> { new TurnStep { Actions = { new garvoVo.Logic.Base.garvoVoMessaging.NotifyAiTakeOverMessage { PlayerId = players[1].Id } } } };
+
+            var s = Client.Build(players[0].Id);
+            s.Menu.ReloadGame(recorded);
+
+            Assert.True(s.RunUntil(() => s.GameOverShown, 30));
+            Assert.True(Scene.Game.MetaGameInfos.GameEnded);
         }
 
         [Fact]
