@@ -65,7 +65,12 @@ namespace ClientTests
             if (lesson == 1)
                 Assert.Equal(-1, game.Nursery.Pieces[2, 0]);
             if (lesson == 2)
-                Assert.Equal(5, game.AllFlowerbeds[game.Players[human].FlowerbedsIds[0]].PieceTuples.Count);
+            {
+                // the lesson deals the fixed beds 1 to 5
+                Assert.Equal(new[] { 1, 2, 3, 4, 5 }, game.AllFlowerbeds.Keys.OrderBy(k => k));
+                Assert.Equal(new[] { 3, 5 }, game.Players[human].FlowerbedsIds);
+                Assert.Equal(5, game.AllFlowerbeds[3].PieceTuples.Count);
+            }
             Assert.Equal(human, game.CurrentPlayer);
         }
 
