@@ -1,10 +1,8 @@
 using System;
 using Assets.Scripts.Commands;
-using Assets.Scripts.GameScreen;
+using Assets.Scripts.Commands.Display;
 using garvoVo.BaseLogic.BaseModel;
-using garvoVo.Logic.CXG.Controller;
 using garvoVo.Logic.CXG.Model;
-using garvoVo.Logic.CXG.Model.Actions;
 using Promises;
 
 /// <summary>
@@ -28,21 +26,12 @@ public abstract class DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics> 
         var def = new Deferred<Exception>();
         try
         {
-            var data = new GameData<TGame, TPlayer, TStatistics> { Data = game, IsLocal = isLocal };
-            GameScreenOpener.SeatPlayers(data);
-            var holder = GameHolderBase<TGame, TPlayer, TStatistics>.Instance;
-            holder.Games[game.Id] = data;
-            holder.CurrentGameGuid = game.Id;
-            GameScreenOpener.InitAISeats(game, data.AiPlayers, seat => AIHolder.Instance.InitAI(seat, (Game)(object)game, true));
-
-            MainGameScreenManager.Instance.Reloading = true;
-            GameScreenOpener.Open(game.Id, true, () =>
+            GameScreenOpener.Reopen<TGame, TPlayer, TStatistics>(game, isLocal, seat => AIHolder.Instance.InitAI(seat, (Game)(object)game, true), () =>
             {
-                MainGameScreenManager.Instance.Reloading = false;
                 AdditonalSetup();
                 AdditionalStartGameAnimations().Done(() =>
                 {
-                    ResumeTurn((Game)(object)game);
+                    DisplayReloadGameV2Command.ResumeTurn((Game)(object)game);
                     def.Resolve();
                 });
             });
@@ -52,32 +41,6 @@ public abstract class DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics> 
             def.Reject(ex);
         }
         return def.Promise();
-    }
-
-    /// <summary>
-    /// A saved game stopped at the start of a turn, or at a pending retract of the last round.
-    /// </summary>
-    private static void ResumeTurn(Game g)
-    {
-        if (g.MetaGameInfos.GameEnded)
-        {
-            GameLogicController.EndPhase(g, MessageManager.Instance);
-        }
-        else if (g.RoundDescription.ActionToComplete == null)
-        {
-            MessageManager.Instance.InteractionPlantingPhase(g.CurrentPlayer);
-        }
-        else if (g.RoundDescription.ActionToComplete.Type == ActionType.RetractScoringCube)
-        {
-            InteractionRetractScoringCubeCommand.DoInOne = false;
-            var action = (RetractScoringCubeAction)g.RoundDescription.ActionToComplete;
-            if (g.Players[g.CurrentPlayer].ListOfAllowedScoreTracksToRetract().Count > 1)
-                MessageManager.Instance.InteractionTrackToRetract(g.CurrentPlayer);
-            else
-                MessageManager.Instance.InteractionRetractScoringCube(g.CurrentPlayer, action.Flowerpot, action.Amount);
-        }
-        else
-            throw new Exception("Dont know what to do with action: " + g.RoundDescription.ActionToComplete.Type);
     }
 
     protected abstract void AdditonalSetup();

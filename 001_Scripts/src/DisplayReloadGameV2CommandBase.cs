@@ -1,7 +1,6 @@
 using System;
 using Assets._GarvoVoSharedScripts.MessageManagerNamespace;
 using Assets.Scripts.Commands;
-using Assets.Scripts.GameScreen;
 using garvoVo.BaseLogic.BaseModel;
 using garvoVo.Logic.Base.garvoVoMessaging;
 using Promises;
@@ -41,17 +40,8 @@ public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics
             game.NetworkGameInfos = recorded.NetworkGameInfos;
             game.TurnSteps = recorded.TurnSteps;
 
-            var data = new GameData<TGame, TPlayer, TStatistics> { Data = game, IsLocal = isLocal };
-            GameScreenOpener.SeatPlayers(data);
-            var holder = GameHolderBase<TGame, TPlayer, TStatistics>.Instance;
-            holder.Games[game.Id] = data;
-            holder.CurrentGameGuid = game.Id;
-            GameScreenOpener.InitAISeats(game, data.AiPlayers, InitAI);
-
-            MainGameScreenManager.Instance.Reloading = true;
-            GameScreenOpener.Open(game.Id, true, () =>
+            GameScreenOpener.Reopen<TGame, TPlayer, TStatistics>(game, isLocal, InitAI, () =>
             {
-                MainGameScreenManager.Instance.Reloading = false;
                 if (LoadingBlockerManager.Instance != null)
                     LoadingBlockerManager.Instance.HideBlock();
                 AdditonalSetup();

@@ -23,6 +23,28 @@ internal static class GameScreenOpener
     }
 
     /// <summary>
+    /// A game loaded whole becomes the open game: its seats are taken from the game, its computer
+    /// seats get their players, and the game screen opens in reloading mode; shown runs once it
+    /// shows.
+    /// </summary>
+    public static void Reopen<TGame, TPlayer, TStatistics>(TGame game, bool isLocal, Action<int> initAI, Action shown) where TGame : IBaseGameBase
+    {
+        var data = new GameData<TGame, TPlayer, TStatistics> { Data = game, IsLocal = isLocal };
+        SeatPlayers(data);
+        var holder = GameHolderBase<TGame, TPlayer, TStatistics>.Instance;
+        holder.Games[game.Id] = data;
+        holder.CurrentGameGuid = game.Id;
+        InitAISeats(game, data.AiPlayers, initAI);
+
+        MainGameScreenManager.Instance.Reloading = true;
+        Open(game.Id, true, () =>
+        {
+            MainGameScreenManager.Instance.Reloading = false;
+            shown();
+        });
+    }
+
+    /// <summary>
     /// Seats of a game loaded whole: in a local game the computer seats are the players marked
     /// IsAI and every other seat plays on this device; in an online game only the account's own
     /// seat does.
@@ -52,7 +74,7 @@ internal static class GameScreenOpener
     /// A computer seat named "Beatrix (AI)" gets the AI level of Beatrix in AINames back before its
     /// player is set up.
     /// </summary>
-    public static void InitAISeats(IBaseGameBase game, List<Guid> aiPlayers, Action<int> initAI)
+    private static void InitAISeats(IBaseGameBase game, List<Guid> aiPlayers, Action<int> initAI)
     {
         var players = game.BasePlayersDict();
         foreach (var id in aiPlayers)

@@ -63,6 +63,14 @@ namespace Assets.Scripts.Commands.Display
 
          protected override void DisplayReloadedGame()
          {
+             ResumeTurn(game);
+         }
+
+         /// <summary>
+         /// Also resumes a game saved whole (DisplayReloadGameCommandBase).
+         /// </summary>
+         internal static void ResumeTurn(Game game)
+         {
              // An ended game goes straight to the end phase and nothing else is shown.
              if (game.MetaGameInfos.GameEnded)
              {
