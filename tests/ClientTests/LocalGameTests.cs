@@ -291,9 +291,10 @@ namespace ClientTests
         {
             var s = Client.HumanTurn();
             var game = Scene.Game;
-            var tile = s.OfferedTiles().First();
-            var legal = Scene.Placements(tile.PieceIndex).Where(p => p.turns == 0 && !p.flip).Select(p => (p.bed, p.x, p.y)).ToList();
-            var spot = Enumerable.Range(0, 50).Select(i => (bed: i / 25, x: i % 25 / 5, y: i % 5)).First(p => !legal.Contains(p));
+            var spots = Enumerable.Range(0, 50).Select(i => (bed: i / 25, x: i % 25 / 5, y: i % 5)).ToList();
+            var (tile, spot) = s.OfferedTiles()
+                .SelectMany(t => spots.Except(Scene.Placements(t.PieceIndex).Where(p => p.turns == 0 && !p.flip).Select(p => (p.bed, p.x, p.y))).Select(p => (t, p)))
+                .First();
             Assert.True(s.DragTile(tile, spot.bed, spot.x, spot.y));
             s.Run(0.6f);
             Assert.False(s.PieceControl.CanConfirm);
