@@ -113,6 +113,43 @@ namespace LogicTests
             Assert.Contains("Final standings", output);
         }
 
+        [Fact]
+        public void TakingBackACubeMoveThatEarnsTheBonusPotAndAQueuedCatRestoresTheWholeGame()
+        {
+            Game game = NewGame(2, 1);
+            new GameLogicController().StartGame(game, new CXGDummyMessageManager());
+            Player player = game.Players[game.CurrentPlayer];
+            player.FlowerpotsScorers = new[] { 16, 16, 0 };
+            player.Cats = 2;
+            game.RoundDescription.EnqueuedActions.Add(new AdvanceScoringCubeAction { Flowerpot = true, Amount = 7 });
+            var copy = new Game(game);
+            string before = State(copy);
+            var mm = new AIMessageManager { game = copy, Ai = SearchAI(0) };
+
+            mm.ContinueGame(true);
+            Assert.Equal(new[] { ActionType.AdvanceScoringCube, ActionType.PlaceFlowerpot, ActionType.PlaceCat },
+                copy.PlayedActionList.Skip(game.PlayedActionList.Count).Select(a => a.Type).Take(3));
+            CXGTreeSearchAI.TakeBack(copy, mm, game.PlayedActionList.Count);
+
+            Assert.Equal(before, State(copy));
+
+            // The seat's own search meets that move when one tile fills a bed that scores seven pots.
+            game = NewGame(2, 1);
+            new GameLogicController().StartGame(game, new CXGDummyMessageManager());
+            player = game.Players[game.CurrentPlayer];
+            player.FlowerpotsScorers = new[] { 16, 16, 0 };
+            player.Cats = 2;
+            Flowerbed bed = game.AllFlowerbeds[player.FlowerbedsIds[0]];
+            BaseAILogic.Move filling = BaseAILogic.GetAllPlantingPhaseChoices(game, player.Id, true, 10, true).First(m => m.actionType == ActionType.PlacePiece && m.flowerbedIndex == 0);
+            Piece piece = game.AllPieces[filling.pieceId];
+            piece.Orientation = filling.orientation;
+            piece.Flipped = filling.flipped;
+            bed.OccupiedBB = new BB5x5(BB5x5.ALL_MASK & ~(piece.currentBB(filling.startCoordinate) | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb);
+            bed.PlacedFlowerpotsCount = 7;
+            new SyncMessageManager { Game = game, Ai = SearchAI(0) }.InteractionPlayerTurn(player.Id, false);
+            Assert.True(game.Placed);
+        }
+
         /// <summary>
         /// Before each planting move and each end of turn, plays the step on a copy up to the next
         /// prompt, takes it back and compares.

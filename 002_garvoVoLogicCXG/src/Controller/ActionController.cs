@@ -1122,16 +1122,6 @@ namespace garvoVo.Logic.CXG.Controller
                 game.RoundDescription.EnqueuedActions.Insert(0, action);
             }
 
-            // Undoes the bonus PlaceFlowerpotAction that was added when all three scorers left
-            // zero. It only looks at the last queue entry, so the bonus pot must still be the tail
-            // when this runs.
-            if ((game.RoundDescription.EnqueuedActions.Count > 0) &&
-                (game.RoundDescription.EnqueuedActions.Last().Type == ActionType.PlaceFlowerpot))
-            {
-                game.RoundDescription.EnqueuedActions.RemoveAt(game.RoundDescription.EnqueuedActions.Count - 1);
-
-            }
-
             // The cat and its PlaceCatAction are only taken back when this action awarded them.
             // The PlaceCatAction was only queued once the player held more than two cats, so it
             // may not be there.
@@ -1143,6 +1133,14 @@ namespace garvoVo.Logic.CXG.Controller
                 {
                     game.RoundDescription.EnqueuedActions.RemoveAt(game.RoundDescription.EnqueuedActions.Count - 1);
                 }
+            }
+            // Undoes the bonus PlaceFlowerpotAction that was added when all three scorers left
+            // zero. It was queued before the PlaceCatAction, so it is the tail once that is gone.
+            if ((game.RoundDescription.EnqueuedActions.Count > 0) &&
+                (game.RoundDescription.EnqueuedActions.Last().Type == ActionType.PlaceFlowerpot))
+            {
+                game.RoundDescription.EnqueuedActions.RemoveAt(game.RoundDescription.EnqueuedActions.Count - 1);
+
             }
             // A beehive award may have been queued when the scorer reached the top. It is removed
             // if it is still the last queue entry.
