@@ -139,13 +139,13 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
     public void QuitClicked() {
         var data = GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData();
 
+        MainGameScreenManager.Instance.ToMainMenuClicked();
+
         // Archived games are also removed from the local game list.
         if (data.Data.MetaGameInfos.GameType == GameType.Online || data.Data.MetaGameInfos.GameType == GameType.Local) {
             MessageManager.GameHub.ArchiveGame(new GuidSignal(data.Data.Id));
             GameHolderBase<Game, Player, Statistics>.Instance.Games.Remove(data.Data.Id);
         }
-
-        MainGameScreenManager.Instance.ToMainMenuClicked();
 
         // The replay is removed only when the toggle was shown and left off.
         if (ReplayToggle.gameObject.activeSelf == true) {

@@ -191,6 +191,26 @@ namespace ClientTests
             Assert.Equal(Guid.Empty, GameHolder.Instance.CurrentGameGuid);
         }
 
+        [Fact]
+        public void ALocalGameQuitFromItsEndScreenIsNotListedAfterARestart()
+        {
+            var s = Client.HumanTurn();
+            s.Screen.ToMainMenuClicked();
+            Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf, 10));
+            s.Menu.RunningClicked();
+            Assert.True(Scene.Click(s.Menu.RunningGamesContainer.GetComponentsInChildren<Button>().Single()));
+            Assert.True(s.RunUntil(() => Client.ReadyToPlant(s), 30));
+            s.Screen.SurrenderClicked();
+            Assert.True(Scene.Click(YesNoActionPanelManager.Instance.YesButton));
+            Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+            Assert.True(Scene.Click((Button)Scene.GetField(s.GameOver, "QuitButton")));
+            Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf && s.Menu.MainPanel.activeSelf, 10));
+            EngineHost.Quit();
+            s = Scene.Build(Application.persistentDataPath);
+            s.Menu.RunningClicked();
+            Assert.Empty(s.Menu.RunningGamesContainer.GetComponentsInChildren<Button>());
+        }
+
         // Job 20
         [Fact]
         public void UndoRestoresTheStartOfTheTurn()
