@@ -71,6 +71,7 @@ public class EndGamePlayerInfo : MonoBehaviour {
         BeeHive.text = scores[2].ToString();
         Score.text = string.Empty + scores[3].ToString();
 
+        ProfileButton.onClick.RemoveAllListeners();
         ProfileButton.onClick.AddListener(() => MainGameScreenManager.Instance.ShowSmallProfile(GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.IndexOf(player.Id)));
     }
 

@@ -20,6 +20,11 @@ namespace UnityEngine.Events
             listeners.Remove(call);
         }
 
+        public void RemoveAllListeners()
+        {
+            listeners.Clear();
+        }
+
         public void Invoke()
         {
             foreach (var call in listeners.ToArray())

@@ -55,6 +55,29 @@ namespace ClientTests
         }
 
         [Fact]
+        public void ASecondGamesEndScreenOpensItsPlayersProfiles()
+        {
+            var s = Client.Build(Guid.NewGuid());
+            for (int game = 0; game < 2; game++)
+            {
+                if (game == 1)
+                {
+                    Assert.True(Scene.Click((Button)Scene.GetField(s.GameOver, "QuitButton")));
+                    Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf, 10));
+                }
+                s.StartLocalGame(1, 1);
+                Assert.True(s.RunUntil(() => Client.ReadyToPlant(s), 20));
+                s.Screen.SurrenderClicked();
+                Assert.True(Scene.Click(YesNoActionPanelManager.Instance.YesButton));
+                Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+            }
+            var row = s.GameOver.GetComponentsInChildren<EndGamePlayerInfo>()[0];
+            Assert.True(Scene.Click((Button)Scene.GetField(row, "ProfileButton")));
+            s.Run(1);
+            Assert.Equal(((Text)Scene.GetField(row, "Name")).text, Scene.Game.Players[SmallProfileManager.Instance.PlayerId].Name);
+        }
+
+        [Fact]
         public void RunningGamesRowShowsSeatsAndMinimapsAndOpensTheGame()
         {
             var s = Client.HumanTurn();
