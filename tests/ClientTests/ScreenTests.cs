@@ -121,8 +121,6 @@ namespace ClientTests
 
             s.GameScreen.SetActive(true);
             var mice = MiceAnimator.Instance;
-            Scene.SetField(mice, "width", 50f);
-            Scene.SetField(mice, "height", 50f);
             Func<Transform[]> critters = () => mice.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
             s.Screen.InTutorial = true;
             mice.AddMice(3);
