@@ -19,7 +19,6 @@ namespace ClientTests
     [Collection("Client")]
     public class LocalGameTests
     {
-        // Job 15
         [Fact]
         public void LocalGameStartsFromTheMenuWithItsHud()
         {
@@ -41,7 +40,6 @@ namespace ClientTests
             Assert.Equal(16, s.Nursery.GetComponentsInChildren<TileGO>().Count(t => t.PieceIndex < 36));
         }
 
-        // Job 16
         [Fact]
         public void ComputerTurnsArePlayedByTheAiAndShown()
         {
@@ -63,7 +61,6 @@ namespace ClientTests
             Assert.True(shownTiles > 0);
         }
 
-        // Job 17
         [Fact]
         public void HumanRamblesPlantsATurnedTilePlacesTokensAndEndsTheTurn()
         {
@@ -109,7 +106,6 @@ namespace ClientTests
             Assert.True(game.Placed);
         }
 
-        // Job 18
         [Fact]
         public void HumanScoresOrdersTheRefillAndRetracts()
         {
@@ -168,7 +164,6 @@ namespace ClientTests
             Assert.True(retracts > 0);
         }
 
-        // Job 19
         [Fact]
         public void GameOverScreenRanksPlayersThenRateAndQuit()
         {
@@ -211,7 +206,6 @@ namespace ClientTests
             Assert.Empty(s.Menu.RunningGamesContainer.GetComponentsInChildren<Button>());
         }
 
-        // Job 20
         [Fact]
         public void UndoRestoresTheStartOfTheTurn()
         {
@@ -234,7 +228,6 @@ namespace ClientTests
             Assert.True(restored.Placed);
         }
 
-        // Job 21
         [Fact]
         public void LocalGameIsSavedAndReloadedFromTheRunningList()
         {
@@ -262,7 +255,7 @@ namespace ClientTests
             Assert.True(reloaded.Placed);
         }
 
-        // Job 21: a recorded game is rebuilt from its messages (DisplayReloadGameV2Command).
+        // A recorded game is rebuilt from its messages (DisplayReloadGameV2Command).
         [Fact]
         public void RecordedGameIsRebuiltFromItsMessages()
         {
@@ -289,7 +282,7 @@ namespace ClientTests
             Assert.True(Client.ReadyToPlant(s));
         }
 
-        // Job 21: a recorded game that has ended reloads straight to its end screen.
+        // A recorded game that has ended reloads straight to its end screen.
         [Fact]
         public void RecordedFinishedGameReloadsToItsEndScreen()
         {

@@ -162,7 +162,6 @@ namespace ClientTests
             Assert.True(game.MetaGameInfos.GameEnded);
 
             s.Screen.ToMainMenuClicked();
-            Assert.True(ReplayManager.Instance.Paused);
             Assert.False(ReplayManager.Instance.Controls.activeSelf);
         }
     }

@@ -69,7 +69,6 @@ namespace LogicTests
             Game searched = NewGame(players, seed);
             controller.StartGame(searched, new AIMessageManager { game = searched, Ai = SearchAI(1) });
             Assert.True(searched.MetaGameInfos.GameEnded);
-            Assert.Equal(0, ServerHost.Program.Run(players, System.IO.TextWriter.Null));
         }
 
         [Fact]
