@@ -19,7 +19,6 @@ namespace ClientTests
     [Collection("Client")]
     public class LocalGameTests
     {
-        // Job 15
         [Fact]
         public void LocalGameStartsFromTheMenuWithItsHud()
         {
@@ -41,7 +40,6 @@ namespace ClientTests
             Assert.Equal(16, s.Nursery.GetComponentsInChildren<TileGO>().Count(t => t.PieceIndex < 36));
         }
 
-        // Job 16
         [Fact]
         public void ComputerTurnsArePlayedByTheAiAndShown()
         {
@@ -63,7 +61,6 @@ namespace ClientTests
             Assert.True(shownTiles > 0);
         }
 
-        // Job 17
         [Fact]
         public void HumanRamblesPlantsATurnedTilePlacesTokensAndEndsTheTurn()
         {
@@ -109,7 +106,6 @@ namespace ClientTests
             Assert.True(game.Placed);
         }
 
-        // Job 18
         [Fact]
         public void HumanScoresOrdersTheRefillAndRetracts()
         {
@@ -168,7 +164,6 @@ namespace ClientTests
             Assert.True(retracts > 0);
         }
 
-        // Job 19
         [Fact]
         public void GameOverScreenRanksPlayersThenRateAndQuit()
         {
@@ -191,7 +186,26 @@ namespace ClientTests
             Assert.Equal(Guid.Empty, GameHolder.Instance.CurrentGameGuid);
         }
 
-        // Job 20
+        [Fact]
+        public void ALocalGameQuitFromItsEndScreenIsNotListedAfterARestart()
+        {
+            var s = Client.HumanTurn();
+            s.Screen.ToMainMenuClicked();
+            Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf, 10));
+            s.Menu.RunningClicked();
+            Assert.True(Scene.Click(s.Menu.RunningGamesContainer.GetComponentsInChildren<Button>().Single()));
+            Assert.True(s.RunUntil(() => Client.ReadyToPlant(s), 30));
+            s.Screen.SurrenderClicked();
+            Assert.True(Scene.Click(YesNoActionPanelManager.Instance.YesButton));
+            Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+            Assert.True(Scene.Click((Button)Scene.GetField(s.GameOver, "QuitButton")));
+            Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf && s.Menu.MainPanel.activeSelf, 10));
+            EngineHost.Quit();
+            s = Scene.Build(Application.persistentDataPath);
+            s.Menu.RunningClicked();
+            Assert.Empty(s.Menu.RunningGamesContainer.GetComponentsInChildren<Button>());
+        }
+
         [Fact]
         public void UndoRestoresTheStartOfTheTurn()
         {
@@ -214,7 +228,6 @@ namespace ClientTests
             Assert.True(restored.Placed);
         }
 
-        // Job 21
         [Fact]
         public void LocalGameIsSavedAndReloadedFromTheRunningList()
         {
@@ -242,7 +255,7 @@ namespace ClientTests
             Assert.True(reloaded.Placed);
         }
 
-        // Job 21: a recorded game is rebuilt from its messages (DisplayReloadGameV2Command).
+        // A recorded game is rebuilt from its messages (DisplayReloadGameV2Command).
         [Fact]
         public void RecordedGameIsRebuiltFromItsMessages()
         {
@@ -269,7 +282,7 @@ namespace ClientTests
             Assert.True(Client.ReadyToPlant(s));
         }
 
-        // Job 21: a recorded game that has ended reloads straight to its end screen.
+        // A recorded game that has ended reloads straight to its end screen.
         [Fact]
         public void RecordedFinishedGameReloadsToItsEndScreen()
         {
