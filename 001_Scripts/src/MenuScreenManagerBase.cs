@@ -174,7 +174,7 @@ public abstract class MenuScreenManagerBase<TGame, TPlayer, TStatistics> : MenuS
         if (data.IsLocal)
             LoadLocalGame(data.Data.Id);
         else
-            ReloadGame(data.Data);
+            MessageManager.Instance.RequestChangeGame(data.Data.Id);
     }
 
     /// <summary>

@@ -1,9 +1,11 @@
 // Stand-in for the maker's online game server behind the client's hub calls (EndTurn, Game,
-// RequestChatThreadForGame, ArchiveGame), its social API (RemoveReplayFromAccount, friends) and
-// its message feed to the clients. In-process: it keeps what it is sent, as the JSON the client
-// sends, and answers from it; it runs no game rules.
+// Surrender, RequestChatThreadForGame, ArchiveGame), its social API (RemoveReplayFromAccount,
+// friends) and its message feed to the clients. In-process: it keeps what it is sent, as the JSON
+// the client sends, and answers from it; it runs no game rules.
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
+using garvoVo.Logic.Base.garvoVoMessaging;
 
 namespace GameServer
 {
@@ -38,12 +40,42 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Records a turn an account ended; the game's replay is then kept on that account.
+        /// Records a turn an account ended; the game's replay is then kept on that account. The
+        /// turn joins the game's recorded messages: each signal as the game's message of the same
+        /// name (Message for Signal) from the account's seat, then the end of the turn.
         /// </summary>
         public void EndTurn(Guid accountId, string gamePrefix, Guid gameId, string turn)
         {
             Get(turns, gameId).Add(turn);
             Get(replays, accountId).Add(ReplayKey(gamePrefix, gameId));
+            var game = JsonNode.Parse(games[gameId]);
+            foreach (var signal in JsonNode.Parse(turn)["Signals"].AsArray())
+            {
+                var message = Message(((string)signal["$type"]).Replace("Signal", "Message"), gameId, accountId);
+                foreach (var field in signal.AsObject())
+                {
+                    if (!message.ContainsKey(field.Key))
+                        message[field.Key] = field.Value?.DeepClone();
+                }
+                Record(game, message);
+            }
+            Record(game, Message(typeof(NotifyEndTurnMessage), gameId, accountId));
+            games[gameId] = game.ToJsonString();
+        }
+
+        /// <summary>
+        /// An account gives up its seat: the game marks it dropped out and records the computer's
+        /// takeover, which every seat is sent.
+        /// </summary>
+        public void Surrender(Guid accountId, Guid gameId)
+        {
+            var game = JsonNode.Parse(games[gameId]);
+            game["Players"][accountId.ToString()]["DroppedOut"] = true;
+            var takeover = Message(typeof(NotifyAiTakeOverMessage), gameId, accountId);
+            Record(game, takeover);
+            games[gameId] = game.ToJsonString();
+            foreach (var seat in game["PlayerGuidsSorted"].AsArray())
+                Post((Guid)seat, takeover.ToJsonString(), false);
         }
 
         public List<string> GetTurns(Guid gameId)
@@ -111,6 +143,28 @@ namespace GameServer
             var messages = new List<KeyValuePair<string, bool>>(queued);
             queued.Clear();
             return messages;
+        }
+
+        /// <summary>
+        /// A message as the clients read it: $type for the game's record, MessageType for the feed.
+        /// </summary>
+        private static JsonObject Message(string type, Guid gameId, Guid playerId)
+        {
+            return new JsonObject { ["$type"] = type, ["MessageType"] = type.Split(',')[0], ["GameId"] = gameId, ["PlayerId"] = playerId };
+        }
+
+        private static JsonObject Message(Type type, Guid gameId, Guid playerId)
+        {
+            return Message(type.FullName + ", " + type.Assembly.GetName().Name, gameId, playerId);
+        }
+
+        /// <summary>
+        /// Adds a message to the game's last recorded turn step.
+        /// </summary>
+        private static void Record(JsonNode game, JsonObject message)
+        {
+            var steps = game["TurnSteps"].AsArray();
+            steps[steps.Count - 1]["Actions"].AsArray().Add(message);
         }
 
         private static string ReplayKey(string gamePrefix, Guid gameId)

@@ -76,6 +76,7 @@ namespace ClientTests
         private static void RemoteTurn(Game hosted, Game shown)
         {
             var m = Online.QuietMove(shown, Other);
+            var kept = JsonHelper.Deserialize<Game>(Server.Instance.GetGame(hosted.Id));
             var messages = new garvoVoMessageBase[]
             {
                 new RequestPlaceFlowerTileMessage(Other, m.pieceId, m.orientation, m.flipped, m.startCoordinate, m.flowerbedIndex, m.nurseryCoordinate) { GameId = hosted.Id },
@@ -84,9 +85,9 @@ namespace ClientTests
             foreach (var message in messages)
             {
                 Server.Instance.Post(Me, JsonHelper.Serialize(message), false);
-                hosted.TurnSteps.Last().Actions.Add(message);
+                kept.TurnSteps.Last().Actions.Add(message);
             }
-            Server.Instance.PutGame(hosted.Id, JsonHelper.Serialize(hosted));
+            Server.Instance.PutGame(hosted.Id, JsonHelper.Serialize(kept));
         }
 
         private static void Open(Scene s, Game game)
@@ -121,6 +122,9 @@ namespace ClientTests
             Assert.Equal(Other, Scene.Game.CurrentPlayer);
 
             int placed = Scene.Game.AllFlowerbeds.Values.Sum(b => b.PieceTuples.Count);
+            Open(s, Hosted(4, Me, Other));
+            Open(s, hosted);
+            Assert.Equal((Other, placed), (Scene.Game.CurrentPlayer, Scene.Game.AllFlowerbeds.Values.Sum(b => b.PieceTuples.Count)));
             RemoteTurn(hosted, Scene.Game);
             Assert.True(s.RunUntil(() => Scene.Game.CurrentPlayer == Me && s.Idle, 20));
             Assert.Equal(placed + 1, Scene.Game.AllFlowerbeds.Values.Sum(b => b.PieceTuples.Count));
@@ -170,6 +174,24 @@ namespace ClientTests
             s.Run(0.2f);
             Assert.Equal(1, s.Menu.RunningGamesContainer.childCount);
             Assert.Equal(1, shown());
+
+            Scene.Click(s.Menu.RunningGamesContainer.GetChild(0).GetComponentInChildren<UnityEngine.UI.Button>());
+            Assert.True(s.RunUntil(() => Scene.Game != null && Scene.Game.Id == hosted.Id && s.Idle, 20));
+            Assert.Equal((Me, 1), (Scene.Game.CurrentPlayer, Scene.Game.AllFlowerbeds.Values.Sum(b => b.PieceTuples.Count)));
+        }
+
+        [Fact]
+        public void ASurrenderGoesToTheServerWhichHandsTheSeatToTheComputer()
+        {
+            var s = Online.Scene();
+            var hosted = Hosted(7, Me, Other);
+            Open(s, hosted);
+            s.Screen.SurrenderClicked();
+            Scene.Click(YesNoActionPanelManager.Instance.YesButton);
+            Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+            Assert.True(JsonHelper.Deserialize<Game>(Server.Instance.GetGame(hosted.Id)).Players[Me].DroppedOut);
+            var takeover = JsonHelper.Deserialize<NotifyAiTakeOverMessage>(Server.Instance.Poll(Other).Single().Key);
+            Assert.Equal((hosted.Id, Me), (takeover.GameId, takeover.PlayerId));
         }
 
         [Fact]

@@ -40,6 +40,12 @@ namespace Assets.Scripts.CXGHubs
             return Resolved();
         }
 
+        public Promise Surrender(GuidSignal signal)
+        {
+            Server.Surrender(Account, signal.Id);
+            return Resolved();
+        }
+
         /// <summary>
         /// Fetches the server's state of a game; fails for a game the server does not hold.
         /// </summary>

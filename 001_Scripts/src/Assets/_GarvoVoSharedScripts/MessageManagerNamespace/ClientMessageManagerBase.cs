@@ -148,12 +148,16 @@ namespace _GarvoVoSharedScripts.MessageManagerNamespace
         }
 
         /// <summary>
-        /// The surrender is applied by the rules in turn with the other moves.
+        /// The surrender is applied by the rules in turn with the other moves; in an online game it
+        /// goes to the server, whose takeover notice then reaches every seat.
         /// </summary>
         public void RequestSurrenderAction(Guid playerId, Guid gameId)
         {
             var messageManager = (ICXGMessageManager)this;
-            TryRequest(new ActionCommand("Surrender " + playerId, () => GameLogicController.Surrender(GameHolder.Instance.Games[gameId].Data, playerId, messageManager)));
+            if (GameHolder.Instance.Games[gameId].IsLocal)
+                TryRequest(new ActionCommand("Surrender " + playerId, () => GameLogicController.Surrender(GameHolder.Instance.Games[gameId].Data, playerId, messageManager)));
+            else
+                TryRequest(new ActionCommand("Surrender " + playerId, () => GetGameHub().Surrender(new GuidSignal(gameId))));
         }
 
         public virtual void DisplayEndGameBecauseOfDueTime(int winnerid, Guid gameid, bool priority)

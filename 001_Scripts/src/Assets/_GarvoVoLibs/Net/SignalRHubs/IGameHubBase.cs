@@ -11,5 +11,10 @@ namespace Assets._GarvoVoLibs.Net.SignalRHubs
         Promise EndTurn(EndTurnSignal signal);
 
         Promise ArchiveGame(GuidSignal signal);
+
+        /// <summary>
+        /// The signed-in account gives up its seat in the game (signal.Id).
+        /// </summary>
+        Promise Surrender(GuidSignal signal);
     }
 }
