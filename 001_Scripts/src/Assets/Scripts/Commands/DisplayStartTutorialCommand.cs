@@ -102,6 +102,7 @@ namespace Assets.Scripts.Commands
             GameHolder._.Games [gameid].LocalPlayers.Add (player);
             GameHolder._.Games [gameid].AiPlayers.Add (playerAI);
             var g = GameHolder._.Games [gameid].Data;
+            AIHolder._.InitAI(g.PlayerGuidsSorted.IndexOf(playerAI), g, true);
             g.CurrentPlayer = player;
             // NetworkGameInfos is created only when CreateNewGame left it null, and is stamped
             // with the current bundle version.
@@ -171,6 +172,7 @@ namespace Assets.Scripts.Commands
 			GameHolder._.Games [gameid].LocalPlayers.Add (player);
 			GameHolder._.Games [gameid].AiPlayers.Add (playerAI);
 			var g = GameHolder._.Games [gameid].Data;
+			AIHolder._.InitAI(g.PlayerGuidsSorted.IndexOf(playerAI), g, true);
 			g.CurrentPlayer = player;
 			if (GameHolder._.Games [gameid].Data.NetworkGameInfos == null) {
 				GameHolder._.Games [gameid].Data.NetworkGameInfos = new garvoVo.BaseLogic.BaseModel.NetworkGameInfos () {
@@ -236,6 +238,7 @@ namespace Assets.Scripts.Commands
 			GameHolder._.Games [gameid].LocalPlayers.Add (player);
 			GameHolder._.Games [gameid].AiPlayers.Add (playerAI);
 			var g = GameHolder._.Games [gameid].Data;
+			AIHolder._.InitAI(g.PlayerGuidsSorted.IndexOf(playerAI), g, true);
 			g.CurrentPlayer = player;
 			if (GameHolder._.Games [gameid].Data.NetworkGameInfos == null) {
 				GameHolder._.Games [gameid].Data.NetworkGameInfos = new garvoVo.BaseLogic.BaseModel.NetworkGameInfos () {
@@ -320,6 +323,7 @@ namespace Assets.Scripts.Commands
 			GameHolder._.Games [gameid].LocalPlayers.Add (player);
 			GameHolder._.Games [gameid].AiPlayers.Add (playerAI);
 			var g = GameHolder._.Games [gameid].Data;
+			AIHolder._.InitAI(g.PlayerGuidsSorted.IndexOf(playerAI), g, true);
 			g.CurrentPlayer = player;
 			if (GameHolder._.Games [gameid].Data.NetworkGameInfos == null) {
 				GameHolder._.Games [gameid].Data.NetworkGameInfos = new garvoVo.BaseLogic.BaseModel.NetworkGameInfos () {
