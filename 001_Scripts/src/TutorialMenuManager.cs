@@ -89,6 +89,7 @@ public class TutorialMenuManager : zfMonoBehaviourSingleton<TutorialMenuManager>
 	/// </summary>
 	public void StartTutorial4(){
         System.Action unlock = () => {
+			PlayerPrefs.SetInt("Tutorial4",1);
 			if(I2.Loc.LocalizationManager.CurrentLanguage=="German (Germany)")
 				Application.OpenURL("https://www.youtube.com/watch?v=oV1aE126fL8&t=5s");
 			else

@@ -512,9 +512,11 @@ namespace Assets.Scripts.GameScreen {
                 case 11:
                     zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Show(TutorialStep++, 12, true, true, 0, "BottomRight");
                     break;//TUTORIAL ONE ENDS HERE
-                // The last step of each of the first three ranges offers to continue with the next
-                // tutorial or return to the menu. The fourth range goes straight to the menu.
+                // The last step of each range records the lesson as finished for the tutorial
+                // menu. The first three then offer to continue with the next tutorial or return
+                // to the menu. The fourth range goes straight to the menu.
                 case 12:
+                    PlayerPrefs.SetInt("Tutorial0", 1);
                     zfMonoBehaviourSingleton<YesNoActionPanelManager>.Instance.Init(ScriptLocalization.Get("ContinueTutorial"),
                         delegate {
                             zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayStartTutorial(1);
@@ -575,6 +577,7 @@ namespace Assets.Scripts.GameScreen {
                     zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Show(TutorialStep++, 115, true, false, 100, "BottomLeft");
                     break;
                 case 115:
+                    PlayerPrefs.SetInt("Tutorial1", 1);
                     zfMonoBehaviourSingleton<YesNoActionPanelManager>.Instance.Init(ScriptLocalization.Get("ContinueTutorial"),
                         delegate {
                             zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayStartTutorial(2);
@@ -620,6 +623,7 @@ namespace Assets.Scripts.GameScreen {
                     zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Show(TutorialStep++, 213, true, true, 200, "BottomRight");
                     break;
                 case 213:
+                    PlayerPrefs.SetInt("Tutorial2", 1);
                     zfMonoBehaviourSingleton<YesNoActionPanelManager>.Instance.Init(ScriptLocalization.Get("ContinueTutorial"),
                         delegate {
                             zfMonoBehaviourSingleton<MessageManager>.Instance.DisplayStartTutorial(3);
@@ -653,6 +657,7 @@ namespace Assets.Scripts.GameScreen {
                     zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Show(TutorialStep++, 309, true, false, 300, "BottomLeft");
                     break;
                 case 309:
+                    PlayerPrefs.SetInt("Tutorial3", 1);
                     ToMainMenuClicked();
                     break;
             }
