@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine API (UnityEngine): Time, Debug, Application, PlayerPrefs, Input,
-// Screen, Camera, renderers, colliders, CanvasGroup, Animator and assets as plain data; nothing is drawn.
+// Stand-in for the Unity engine API (UnityEngine): Time, Debug, Application, PlayerPrefs, Input (the
+// pointer the host sets), Screen, Camera (rays through screen points), renderers, colliders,
+// CanvasGroup, Animator and assets as plain data; nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -143,12 +144,12 @@ namespace UnityEngine
         }
     }
 
-    // No mouse, touch or joystick: the pointer rests at zero.
+    // The pointer is where the host puts it (EngineHost.PointerPosition, in pixels); no joystick.
     public static class Input
     {
         public static Vector3 mousePosition
         {
-            get { return Vector3.zero; }
+            get { return EngineHost.PointerPosition; }
         }
 
         public static string[] GetJoystickNames()
@@ -190,10 +191,15 @@ namespace UnityEngine
 
         public float orthographicSize { get; set; } = 5f;
 
-        // No projection: the ray starts at the camera and looks along its forward axis.
+        // Orthographic projection (the scene's camera is orthographic): the ray runs along the
+        // camera's forward axis from the point of the camera plane that shows at the screen point;
+        // orthographicSize is half the view's height, the width follows the screen's aspect.
         public Ray ScreenPointToRay(Vector3 pos)
         {
-            return new Ray(transform.position, transform.rotation * Vector3.forward);
+            float right = (pos.x / Screen.width - 0.5f) * 2f * orthographicSize * Screen.width / Screen.height;
+            float up = (pos.y / Screen.height - 0.5f) * 2f * orthographicSize;
+            var rot = transform.rotation;
+            return new Ray(transform.position + rot * new Vector3(right, up, 0f), rot * Vector3.forward);
         }
     }
 
@@ -217,6 +223,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
+    // The box is the unit cube around the object's origin, placed, turned and scaled by its transform.
     public class BoxCollider : Collider
     {
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (not a Unity API): used only by the host example and
-// the tests to run frames and to clear the scene between runs.
+// the tests to run frames, to move the pointer and to clear the scene between runs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +29,9 @@ namespace UnityEngine
                 PlayerPrefs.Unload();
             }
         }
+
+        // Where the user's pointer is, in screen pixels; Input.mousePosition reads it.
+        public static Vector3 PointerPosition { get; set; }
 
         // Start for new components, Update, Go tweens, coroutines, Run.After timers, then pending
         // destroys, all by the time advanced by deltaTime. Exceptions from scripts are logged.
@@ -159,7 +162,7 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        // Drops the scene, timers, tweens, pools and time; PlayerPrefs are read again from their file.
+        // Drops the scene, timers, tweens, pools, time and the pointer; PlayerPrefs are read again from their file.
         public static void Reset()
         {
             foreach (var go in objects)
@@ -181,6 +184,7 @@ namespace UnityEngine
             now = 0;
             frameCount = 0;
             Time.deltaTime = 0f;
+            PointerPosition = Vector3.zero;
             EventSystems.EventSystem.current = null;
             TrashMan.Clear();
             OneSignal.Clear();

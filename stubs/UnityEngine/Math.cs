@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine API (UnityEngine): vector, quaternion, colour and Mathf arithmetic,
-// Random, rays and planes. Physics has no scene geometry, so its raycasts find no collider.
+// Random, rays and planes; Physics raycasts against the box colliders of the scene's active objects.
 using System;
 using System.Collections.Generic;
 
@@ -371,10 +371,58 @@ namespace UnityEngine
 
     public static class Physics
     {
+        // The nearest enabled box collider of an active object on a layer of layerMask that the ray
+        // enters within maxDistance; as in Unity, a box the ray starts inside is not hit.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default(RaycastHit);
-            return false;
+            float nearest = maxDistance;
+            foreach (var go in EngineHost.objects)
+            {
+                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
+                {
+                    continue;
+                }
+                foreach (var box in go.GetComponents<BoxCollider>())
+                {
+                    if (box.enabled && Enter(box.transform, ray, out float d) && d <= nearest)
+                    {
+                        nearest = d;
+                        hitInfo.transform = box.transform;
+                    }
+                }
+            }
+            return hitInfo.transform != null;
+        }
+
+        // Slab test in the box's own space, where it spans -0.5 to 0.5 on each axis; the ray's
+        // parameter there is its distance in the world.
+        private static bool Enter(Transform t, Ray ray, out float distance)
+        {
+            var inverse = Quaternion.Inverse(t.rotation);
+            var scale = t.lossyScale;
+            var o = inverse * (ray.origin - t.position);
+            var d = inverse * ray.direction;
+            float[] origin = { o.x / scale.x, o.y / scale.y, o.z / scale.z };
+            float[] dir = { d.x / scale.x, d.y / scale.y, d.z / scale.z };
+            float near = 0f, far = float.MaxValue;
+            distance = 0f;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(dir[i]) < 1e-9f)
+                {
+                    if (Math.Abs(origin[i]) > 0.5f)
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float a = (-0.5f - origin[i]) / dir[i], b = (0.5f - origin[i]) / dir[i];
+                near = Math.Max(near, Math.Min(a, b));
+                far = Math.Min(far, Math.Max(a, b));
+            }
+            distance = near;
+            return near > 0f && near <= far;
         }
     }
 

@@ -111,6 +111,8 @@ namespace UnityEngine
             get { return this; }
         }
 
+        public int layer { get; set; }
+
         public bool activeSelf
         {
             get { return active; }
@@ -268,6 +270,7 @@ namespace UnityEngine
         {
             var go = new GameObject(src.name);
             go.active = src.active;
+            go.layer = src.layer;
             map[src] = go;
             var t = (Transform)src.transform.CloneShallow();
             t.go = go;
