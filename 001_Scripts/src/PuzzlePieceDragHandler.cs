@@ -453,8 +453,10 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IBeginDragHandler, IDragHan
                     col.enabled = true;
                 }
                 // Spot 12 of the target bed is used as the anchor, and the piece eases to 3 units
-                // above it.
+                // above it; the piece controls test it there.
                 draggedObject.transform.SetParent(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.FlowerBeds[fieldindex].FieldSpots[12]);
+                zfMonoBehaviourSingleton<PieceControlManager>.Instance.CurrentBed = fieldindex;
+                zfMonoBehaviourSingleton<PieceControlManager>.Instance.CurrentCoordinate = new Coordinate() { X = 2, Y = 2 };
                 draggedObject.transform.localScale = Vector3.one;
                 Go.to(draggedObject.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig().localPosition(new Vector3(0, 3, 0)).onComplete(tween =>
                 {

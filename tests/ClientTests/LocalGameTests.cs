@@ -305,6 +305,42 @@ namespace ClientTests
         }
 
         [Fact]
+        public void TileDroppedWhereItFitsNowhereIsTurnedAndConfirmedWhereItLies()
+        {
+            var s = Client.HumanTurn();
+            var game = Scene.Game;
+            var spots = Enumerable.Range(0, 50).Select(i => (bed: i / 25, x: i % 25 / 5, y: i % 5)).ToList();
+            var (tile, fit, nowhere) = s.OfferedTiles().Select(t => (t, places: Scene.Placements(t.PieceIndex)))
+                .SelectMany(o => o.places.Where(p => p.turns == 0 && !p.flip && o.places.Contains((p.bed, p.x, p.y, 1, false)))
+                    .SelectMany(p => spots.Where(q => !o.places.Any(r => (r.bed, r.x, r.y) == q) && (q.bed, 2, 2) != (p.bed, p.x, p.y)).Select(q => (o.t, p, q))))
+                .First();
+            Assert.True(s.DragTile(tile, fit.bed, fit.x, fit.y));
+            s.Run(0.6f);
+            Assert.True(s.DragTile(tile, nowhere.bed, nowhere.x, nowhere.y));
+            s.Run(0.6f);
+            s.PieceControl.Right();
+            s.Run(0.6f);
+            s.PieceControl.Confirm();
+            s.Settle();
+            // the tile lies at the middle spot of the bed it was dropped on
+            Assert.All(game.PlayedActionList.OfType<PlacePieceAction>(), a => Assert.Equal((nowhere.bed, 2, 2), (a.FlowerbedIndex, a.StartCoordinate.X, a.StartCoordinate.Y)));
+        }
+
+        [Fact]
+        public void TokenDroppedOffTheBoardReturnsAndTheNextTokenDragWorks()
+        {
+            var s = Client.HumanTurn();
+            var game = Scene.Game;
+            Assert.True(s.DragToken(false, -1));
+            s.Run(1f);
+            var pot = Scene.Placements(37).First();
+            Assert.True(s.DragToken(false, pot.bed, pot.x, pot.y));
+            s.PieceControl.Confirm();
+            s.Settle();
+            Assert.True(BB5x5.SquareOn(game.AllFlowerbeds[game.Players[Client.Human].FlowerbedsIds[pot.bed]].PlacedFlowerpotsBB, pot.x, pot.y));
+        }
+
+        [Fact]
         public void TokensAreRefusedWithoutCatsAndAfterPlanting()
         {
             var s = Client.HumanTurn();
