@@ -453,10 +453,11 @@ public class PuzzlePieceDragHandler : MonoBehaviour, IBeginDragHandler, IDragHan
                     col.enabled = true;
                 }
                 // Spot 12 of the target bed is used as the anchor, and the piece eases to 3 units
-                // above it; the piece controls test it there.
+                // above it; the piece controls test it there, and it is not confirmable until they do.
                 draggedObject.transform.SetParent(zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.FlowerBeds[fieldindex].FieldSpots[12]);
                 zfMonoBehaviourSingleton<PieceControlManager>.Instance.CurrentBed = fieldindex;
                 zfMonoBehaviourSingleton<PieceControlManager>.Instance.CurrentCoordinate = new Coordinate() { X = 2, Y = 2 };
+                zfMonoBehaviourSingleton<PieceControlManager>.Instance.CanConfirm = false;
                 draggedObject.transform.localScale = Vector3.one;
                 Go.to(draggedObject.transform, zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration, new GoTweenConfig().localPosition(new Vector3(0, 3, 0)).onComplete(tween =>
                 {

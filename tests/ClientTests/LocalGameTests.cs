@@ -331,6 +331,8 @@ namespace ClientTests
             s.Run(0.6f);
             Assert.True(s.DragTile(tile, nowhere.bed, nowhere.x, nowhere.y));
             s.Run(0.6f);
+            // not confirmable where it fits nowhere
+            s.PieceControl.Confirm();
             s.PieceControl.Right();
             s.Run(0.6f);
             s.PieceControl.Confirm();
