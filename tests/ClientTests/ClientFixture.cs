@@ -46,6 +46,16 @@ namespace ClientTests
             return g.GamePhase == GamePhase.PlantingPhase && !g.Placed && g.RoundDescription.ActionToComplete == null && !s.Screen.BlockDragDrop && s.OfferedTiles().Count > 0;
         }
 
+        /// <summary>
+        /// The human gives up through the screen's surrender popup; the game-over screen follows.
+        /// </summary>
+        public static void Surrender(Scene s)
+        {
+            s.Screen.SurrenderClicked();
+            Assert.True(Scene.Click(YesNoActionPanelManager.Instance.YesButton));
+            Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+        }
+
         public static Guid Human
         {
             get { return Scene.Data.LocalPlayers[0]; }

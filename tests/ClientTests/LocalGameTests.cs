@@ -195,9 +195,7 @@ namespace ClientTests
             s.Menu.RunningClicked();
             Assert.True(Scene.Click(s.Menu.RunningGamesContainer.GetComponentsInChildren<Button>().Single()));
             Assert.True(s.RunUntil(() => Client.ReadyToPlant(s), 30));
-            s.Screen.SurrenderClicked();
-            Assert.True(Scene.Click(YesNoActionPanelManager.Instance.YesButton));
-            Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+            Client.Surrender(s);
             Assert.True(Scene.Click((Button)Scene.GetField(s.GameOver, "QuitButton")));
             Assert.True(s.RunUntil(() => s.Menu.gameObject.activeSelf && s.Menu.MainPanel.activeSelf, 10));
             EngineHost.Quit();

@@ -186,9 +186,7 @@ namespace ClientTests
             var s = Online.Scene();
             var hosted = Hosted(7, Me, Other);
             Open(s, hosted);
-            s.Screen.SurrenderClicked();
-            Scene.Click(YesNoActionPanelManager.Instance.YesButton);
-            Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+            Client.Surrender(s);
             Assert.True(JsonHelper.Deserialize<Game>(Server.Instance.GetGame(hosted.Id)).Players[Me].DroppedOut);
             var takeover = JsonHelper.Deserialize<NotifyAiTakeOverMessage>(Server.Instance.Poll(Other).Single().Key);
             Assert.Equal((hosted.Id, Me), (takeover.GameId, takeover.PlayerId));

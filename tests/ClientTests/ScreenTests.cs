@@ -67,9 +67,7 @@ namespace ClientTests
                 }
                 s.StartLocalGame(1, 1);
                 Assert.True(s.RunUntil(() => Client.ReadyToPlant(s), 20));
-                s.Screen.SurrenderClicked();
-                Assert.True(Scene.Click(YesNoActionPanelManager.Instance.YesButton));
-                Assert.True(s.RunUntil(() => s.GameOverShown, 10));
+                Client.Surrender(s);
             }
             var row = s.GameOver.GetComponentsInChildren<EndGamePlayerInfo>()[0];
             Assert.True(Scene.Click((Button)Scene.GetField(row, "ProfileButton")));
