@@ -82,6 +82,18 @@ namespace LogicTests
             Assert.Empty(new[] { ActionType.PlacePiece, ActionType.PlaceCat, ActionType.PlaceFlowerpot, ActionType.Ramble, ActionType.RefillNursery, ActionType.ScoreFlowerbed,
                 ActionType.RefillGardenPath, ActionType.AdvanceScoringCube, ActionType.AwardBeehive, ActionType.ContinueAction, ActionType.GardenerPhase,
                 ActionType.StartTurnPhase, ActionType.RefillPhase, ActionType.RetractScoringCube }.Except(checker.Undone));
+
+            // An accepted optional step runs before what is queued; taking it back leaves the queue as it was.
+            game = NewGame(2, 3);
+            new GameLogicController().StartGame(game, new CXGDummyMessageManager());
+            var queued = new RambleAction();
+            game.RoundDescription.EnqueuedActions.Add(queued);
+            var optional = new OptionalAction { Action = new PlaceCatAction() };
+            game.RoundDescription.ActionToComplete = optional;
+            game.RoundDescription.ReplyType = ReplyType.Boolean;
+            GameLogicController.RequestCompleteBoolean(game, game.CurrentPlayer, true, new CXGDummyMessageManager(), false);
+            ActionController.UndoOptionalAction(game, new CXGDummyMessageManager(), optional);
+            Assert.Equal(new CXGActionBase[] { queued }, game.RoundDescription.EnqueuedActions);
         }
 
         [Fact]
@@ -120,6 +132,7 @@ namespace LogicTests
             Player player = game.Players[game.CurrentPlayer];
             player.FlowerpotsScorers = new[] { 16, 16, 0 };
             player.Cats = 2;
+            game.Placed = true;
             game.RoundDescription.EnqueuedActions.Add(new AdvanceScoringCubeAction { Flowerpot = true, Amount = 7 });
             var copy = new Game(game);
             string before = State(copy);

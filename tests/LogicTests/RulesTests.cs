@@ -147,6 +147,10 @@ namespace LogicTests
             Assert.Equal("DisplayRefillNursery(" + empty.Count + ",True)", mm.Last("DisplayRefillNursery"));
             Assert.Equal(GamePhase.PlantingPhase, game.GamePhase);
             Assert.Equal("Already rambled or placed a piece", Assert.Throws<Exception>(() => mm.RequestRamble(p)).Message);
+
+            // The corner spots 9 and 19 reach the same diagonal from its two ends, nearest first.
+            Assert.Equal(NurseryController.GetCoordinatesFromCurrentGardner(9).Select(c => (c.X, c.Y)).Reverse(),
+                         NurseryController.GetCoordinatesFromCurrentGardner(19).Select(c => (c.X, c.Y)));
         }
 
         [Fact]
@@ -288,6 +292,11 @@ namespace LogicTests
             mm.RequestCompleteInteger(player.Id, index);
 
             Assert.Equal(level == 16 ? 15 : level - 2, player.FlowerpotsScorers[index]);
+
+            // The computer picks a track it can retract on: with every plant cover cube at 0 that is the pots.
+            player.PlantCoversScorers = new[] { 0, 0, 0 };
+            player.FlowerpotsScorers = new[] { 3, 3, 3 };
+            Assert.True(BaseAILogic.SmartScoringTypeChoice(game, player.Id));
         }
 
         [Fact]

@@ -674,7 +674,7 @@ namespace garvoVo.Logic.CXG.AI {
 					return false;
 				}
 
-				if (((player.PlantCoversScorers[i] * 2) < largest) && player.FlowerpotsScorers[i] > 0) {
+				if (((player.PlantCoversScorers[i] * 2) < largest) && player.PlantCoversScorers[i] > 0) {
 					return false;
 				}
 			}

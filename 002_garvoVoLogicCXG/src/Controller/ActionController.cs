@@ -1254,7 +1254,7 @@ namespace garvoVo.Logic.CXG.Controller
             }
             if (action.accepted)
             {
-                game.RoundDescription.EnqueuedActions.RemoveAt(game.RoundDescription.EnqueuedActions.Count - 1);
+                game.RoundDescription.EnqueuedActions.Remove(action.Action);
             }
 
         }
@@ -1305,7 +1305,10 @@ namespace garvoVo.Logic.CXG.Controller
 
             var flowerbed = game.AllFlowerbeds[game.Players[game.CurrentPlayer].FlowerbedsIds[action.ChosenFlowerbedIndex]];
             game.Rambled = action.oldRambled;
-            game.Placed = false;
+            if (!action.bonusPot)
+            {
+                game.Placed = false;
+            }
             var bb = new BB5x5(action.ChosenCoordinate);
             flowerbed.OccupiedBB = flowerbed.OccupiedBB ^ bb;
             flowerbed.PlacedFlowerpotsBB = flowerbed.PlacedFlowerpotsBB ^ bb;

@@ -89,8 +89,6 @@ namespace garvoVo.Logic.CXG.Controller
                     coords.Add(new Coordinate(1, 0));
                     coords.Add(new Coordinate(0, 0));
                     break;
-                // Positions 9 and 19 list the same anti-diagonal in the same order, unlike the
-                // other pairs, which are reversed.
                 case 9:
                     coords.Add(new Coordinate(3, 0));
                     coords.Add(new Coordinate(2, 1));
@@ -153,10 +151,10 @@ namespace garvoVo.Logic.CXG.Controller
                     coords.Add(new Coordinate(3, 3));
                     break;
                 case 19:
-                    coords.Add(new Coordinate(3, 0));
-                    coords.Add(new Coordinate(2, 1));
-                    coords.Add(new Coordinate(1, 2));
                     coords.Add(new Coordinate(0, 3));
+                    coords.Add(new Coordinate(1, 2));
+                    coords.Add(new Coordinate(2, 1));
+                    coords.Add(new Coordinate(3, 0));
                     break;
                 default:
                     throw new Exception("Gardner should not be at pos " + GardnerPos);
