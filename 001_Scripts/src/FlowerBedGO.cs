@@ -453,8 +453,8 @@ public class FlowerBedGO : MonoBehaviour
 		for(int i = 0; i < pieces.Length; i++) {
 			int pieceId = pieces[i];
 			// Each removal is delayed by half a duration per index, starting two durations in. The
-			// resolve timer below uses +1 rather than +2, so it fires before the last removal
-			// starts.
+			// resolve timer below fires one duration after the last removal starts, when its exit
+			// tween ends.
 			Run.After(ParameterHolder.Instance.GUIMovementDuration * (i * 0.5f + 2f), () => {
 				int pointType = 0;
 				// Pieces 0 and 1 score as covers (type 2), and pieces 2, 3 and 24 score as pots
@@ -477,7 +477,7 @@ public class FlowerBedGO : MonoBehaviour
 			});
 		}
 		
-		Run.After(ParameterHolder.Instance.GUIMovementDuration * (pieces.Length * 0.5f + 1f), () => {
+		Run.After(ParameterHolder.Instance.GUIMovementDuration * (pieces.Length * 0.5f + 2.5f), () => {
 			def.Resolve();
 		});
 		
@@ -569,9 +569,8 @@ public class FlowerBedGO : MonoBehaviour
 			pieceIndex = 1;
 		}
 
-		// The lookup uses the real PieceIndex, unlike pieceIndex above, which drops token indices
-		// 36 and up to 1; the covered coordinates feed BreakPotsFX after placement.
-		List<Coordinate> coordintates = garvoVo.Logic.CXG.Controller.FlowerbedController.GetCoveredCoordinates(flowerBed, data.Data.AllPieces[piece.PieceIndex], position);
+		// The covered coordinates feed BreakPotsFX after placement.
+		List<Coordinate> coordintates = garvoVo.Logic.CXG.Controller.FlowerbedController.GetCoveredCoordinates(flowerBed, data.Data.AllPieces[pieceIndex], position);
 		
 		
 		Transform spot = FieldSpots[position.X * 5 + position.Y];

@@ -408,21 +408,22 @@ public class MessageManager : ClientMessageManagerBase<Game, Player, Statistics,
                 Db.Log("Message Received for game that does not exist on client");
         });
 
-        // Unlike the move listeners, an AI takeover is applied whether or not the game is open. It
-        // passes this manager, not the dummy, so any display calls the logic makes for it land
-        // here.
+        // Unlike the move listeners, an AI takeover is applied whether or not the game is open. Only
+        // the open game passes this manager, so the display calls the logic makes for it land
+        // here; a game in the background gets the dummy, as the move listeners do.
         LPManager._.AddListener(typeof(NotifyAiTakeOverMessage), (sender, args) =>
         {
             var message = (args.Message as NotifyAiTakeOverMessage);
             if (GameHolderBase<Game, Player, Statistics>._.Games.ContainsKey(message.GameId))
             {
-                GameLogicController.AITakeOver(GameHolderBase<Game, Player, Statistics>._.Games[message.GameId].Data, message.PlayerId, this);
+                ICXGMessageManager messageManager = message.GameId == GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid ? (ICXGMessageManager)this : new CXGDummyMessageManager();
+                GameLogicController.AITakeOver(GameHolderBase<Game, Player, Statistics>._.Games[message.GameId].Data, message.PlayerId, messageManager);
 
                 // LocalPlayers is checked only after AITakeOver has run. When the taken-over seat
                 // belongs to this client, the phase is ended here as well.
                 if (GameHolderBase<Game, Player, Statistics>._.Games[message.GameId].LocalPlayers.Contains(message.PlayerId))
                 {
-                    GameLogicController.EndPhase(GameHolderBase<Game, Player, Statistics>._.Games[message.GameId].Data, this);
+                    GameLogicController.EndPhase(GameHolderBase<Game, Player, Statistics>._.Games[message.GameId].Data, messageManager);
                 }
             }
             else

@@ -256,7 +256,7 @@ public class MiceAnimator : zfMonoBehaviourSingleton<MiceAnimator>
 		if (escape) // has priority over waiting to
 		{
 			Vector3 distance = Startingpos[mouseAnimationData.index] -
-			                   mouseAnimationData.GameObject.transform.position;
+			                   mouseAnimationData.GameObject.transform.localPosition;
 			
 			// Turns the critter's up axis toward its start spot and moves at five times its speed.
 			Quaternion newDir = Quaternion.FromToRotation(mouseAnimationData.GameObject.transform.up, distance);

@@ -154,8 +154,11 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
         CurrentPiece.transform.localPosition = new Vector3(0, 2, 0);
 
         // Kept because CurrentPiece is cleared at the end of this method, before the pot-breaking
-        // callbacks run.
+        // callbacks run; the callbacks read these locals, as the fields may hold the next move by then.
         tempPiece = CurrentPiece;
+        var piece = CurrentPiece;
+        var coordinate = CurrentCoordinate;
+        var bed = CurrentBed;
         
         var drag = CurrentPiece.GetComponent<PuzzlePieceDragHandler>();
         if (drag != null) { ((PuzzlePieceDragHandler)drag).Blink(false); }
@@ -192,7 +195,7 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
             {
                 MainGameScreenManager.Instance.FlowerBeds[CurrentBed].BreakPotsFX(brokenPots, game.AllFlowerbeds[game.Players[game.CurrentPlayer].FlowerbedsIds[CurrentBed]]).Done(() =>
                 {
-                    MessageManager.Instance.RequestPlaceFlowerTile(game.CurrentPlayer, tempPiece.PieceIndex, tempPiece.orientation, tempPiece.flipped, CurrentCoordinate, CurrentBed, flowerCoordinate);
+                    MessageManager.Instance.RequestPlaceFlowerTile(game.CurrentPlayer, piece.PieceIndex, piece.orientation, piece.flipped, coordinate, bed, flowerCoordinate);
                     MainGameScreenManager.Instance.ToPlayerInfoView();
                     EndTurnButton.Instance.Activate();
                 });
@@ -215,7 +218,7 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
                 {
                     MainGameScreenManager.Instance.ToPlayerInfoView();
                     // The cat does not activate the end-turn button here.
-                    MessageManager.Instance.RequestPlaceCat(game.CurrentPlayer, CurrentCoordinate, CurrentBed);
+                    MessageManager.Instance.RequestPlaceCat(game.CurrentPlayer, coordinate, bed);
                 });
             }
             else
@@ -232,7 +235,7 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
                 MainGameScreenManager.Instance.FlowerBeds[CurrentBed].BreakPotsFX(brokenPots, game.AllFlowerbeds[game.Players[game.CurrentPlayer].FlowerbedsIds[CurrentBed]]).Done(() =>
                 {
                     MainGameScreenManager.Instance.ToPlayerInfoView();
-                    MessageManager.Instance.RequestPlaceFlowerpot(game.CurrentPlayer, CurrentCoordinate, CurrentBed);
+                    MessageManager.Instance.RequestPlaceFlowerpot(game.CurrentPlayer, coordinate, bed);
                     EndTurnButton.Instance.Activate();
                 });
             }
@@ -251,8 +254,8 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
             }
         }
 
-        // Cleared even while break effects are still pending; those callbacks use tempPiece and
-        // the captured game.
+        // Cleared even while break effects are still pending; those callbacks use the captured
+        // piece, coordinate, bed and game.
         CanConfirm = false;
 
         CurrentPiece = null;

@@ -614,7 +614,7 @@ public class PlayerInfo : MonoBehaviour {
                     this.UseCoverPoints();
                 }
             }
-            if (this.scorePot)
+            if (flowerPot)
             {
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("MarkerOrange");
             }

@@ -93,6 +93,11 @@ namespace Promises
         {
             Settle(1);
         }
+
+        public void Reject()
+        {
+            Settle(2);
+        }
     }
 
     public class Deferred<T> : Promise<T>

@@ -227,6 +227,53 @@ namespace ClientTests
         }
 
         [Fact]
+        public void TileBreakingAPotIsSentWhereConfirmedWhenACatFollowsAndBedAnimationsSettleOnceDone()
+        {
+            var s = Client.HumanTurn();
+            var game = Scene.Game;
+            var me = Client.Human;
+            game.Players[me].Cats = 2;
+            var cats = Scene.Placements(36);
+            var (tile, place, cells) = s.OfferedTiles().Where(t => t.PieceIndex > 1).SelectMany(t => Scene.Placements(t.PieceIndex).Select(p =>
+            {
+                var piece = game.AllPieces[t.PieceIndex];
+                var (o, f) = (piece.Orientation, piece.Flipped);
+                PieceController.ResetOrientation(piece);
+                if (p.flip)
+                    PieceController.Flip(piece);
+                for (int k = 0; k < p.turns; k++)
+                    PieceController.TurnClockwise(piece);
+                var at = new Coordinate { X = p.x, Y = p.y };
+                var bed = game.AllFlowerbeds[game.Players[me].FlowerbedsIds[p.bed]];
+                var covered = FlowerbedController.GetCoveredCoordinates(bed, piece, at).Count > 0 ? piece.currentBB(at) : new BB5x5(0);
+                (piece.Orientation, piece.Flipped) = (o, f);
+                return (t, p, covered);
+            })).First(o => o.covered.bb != 0);
+            var cat = cats.First(c => c.bed != place.bed || !BB5x5.SquareOn(cells, c.x, c.y));
+
+            Assert.True(s.PlantTile(tile, place));
+            Assert.True(s.DragToken(true, cat.bed, cat.x, cat.y));
+            s.PieceControl.Confirm();
+            s.Settle();
+            var planted = game.PlayedActionList.OfType<PlacePieceAction>().Last();
+            Assert.Equal((tile.PieceIndex, place.bed, place.x, place.y), (planted.PieceId, planted.FlowerbedIndex, planted.StartCoordinate.X, planted.StartCoordinate.Y));
+            Assert.True(BB5x5.SquareOn(game.AllFlowerbeds[game.Players[me].FlowerbedsIds[cat.bed]].PlacedCatsBB, cat.x, cat.y));
+
+            // the bed's removal of a piece settles once the piece has left and been counted
+            var info = s.InfoOf(me);
+            info.CleanUp(new[] { tile.PieceIndex }, place.bed);
+            bool counted = false;
+            s.Screen.FlowerBeds[place.bed].CleanupPieces(new[] { tile.PieceIndex }, info).Done(() => counted = info.GetCleanUp()[0] == tile.PieceIndex);
+            Assert.True(s.RunUntil(() => counted, 5));
+
+            // a discarded bed's display settles once its minimap animation has run
+            bool discarded = false;
+            new Assets.Scripts.Commands.DisplayDiscardFlowerBedCommand(me, 0).Execute().Done(e => discarded = true);
+            Assert.False(discarded);
+            Assert.True(s.RunUntil(() => discarded, 5));
+        }
+
+        [Fact]
         public void LocalGameIsSavedAndReloadedFromTheRunningList()
         {
             var s = Client.HumanTurn();

@@ -132,6 +132,21 @@ namespace ClientTests
         }
 
         [Fact]
+        public void AnEndTurnTheServerRefusesKeepsTheQueuedMoves()
+        {
+            var s = Online.Scene();
+            Open(s, Hosted(3, Me, Other));
+            Assert.True(s.RunUntil(() => Client.ReadyToPlant(s), 20));
+            var tile = s.OfferedTiles().First(t => Scene.Placements(t.PieceIndex).Count > 0);
+            Assert.True(s.PlantTile(tile, Scene.Placements(tile.PieceIndex)[0]));
+            s.Settle();
+            Server.Instance = new Server();
+            Assert.True(Scene.Click(s.EndTurnButton.GetComponent<UnityEngine.UI.Button>()));
+            s.Settle();
+            Assert.IsType<RequestPlaceFlowerTileSignal>(MessageManager.Instance.QueuedServerMessages.Single());
+        }
+
+        [Fact]
         public void RemoteMovesUpdateABackgroundGameWhichTheNextGameButtonOpens()
         {
             var s = Online.Scene();
@@ -156,6 +171,18 @@ namespace ClientTests
             Assert.Equal(Me, Scene.Game.CurrentPlayer);
             Assert.Equal(1, Scene.Game.AllFlowerbeds.Values.Sum(b => b.PieceTuples.Count));
             Assert.Equal(GamePhase.PlantingPhase, Scene.Game.GamePhase);
+
+            // the other seat's takeover ends the game in the background; the open game shows nothing of it
+            Server.Instance.Post(Me, JsonHelper.Serialize(new NotifyAiTakeOverMessage { GameId = open.Id, PlayerId = Other }), false);
+            s.Run(1);
+            Assert.True(GameHolder.Instance.Games[open.Id].Data.MetaGameInfos.GameEnded);
+            Assert.False(s.GameOverShown);
+            Assert.False(Scene.Game.MetaGameInfos.GameEnded);
+
+            // a flowerpot prompt for the other seat leaves the own pot token alone
+            MessageManager.Instance.InteractionPlaceFlowerpot(Scene.Game.PlayerGuidsSorted.First(p => p != Me));
+            s.Run(0.5f);
+            Assert.False(s.Tokens.IsPotPhase);
         }
 
         [Fact]

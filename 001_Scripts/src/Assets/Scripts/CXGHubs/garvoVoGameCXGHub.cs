@@ -26,12 +26,20 @@ namespace Assets.Scripts.CXGHubs
         }
 
         /// <summary>
-        /// Sends the moves of the turn, in order, as one signal.
+        /// Sends the moves of the turn, in order, as one signal; fails for a game the server does
+        /// not hold.
         /// </summary>
         public Promise EndTurn(EndTurnSignal signal)
         {
-            Server.EndTurn(Account, GamePrefix, signal.GameId, JsonHelper.Serialize(signal));
-            return Resolved();
+            var def = new Deferred();
+            if (Server.GetGame(signal.GameId) == null)
+                def.Reject();
+            else
+            {
+                Server.EndTurn(Account, GamePrefix, signal.GameId, JsonHelper.Serialize(signal));
+                def.Resolve();
+            }
+            return def.Promise();
         }
 
         public Promise ArchiveGame(GuidSignal signal)

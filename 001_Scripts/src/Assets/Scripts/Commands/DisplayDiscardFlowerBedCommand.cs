@@ -37,7 +37,6 @@ namespace Assets.Scripts.Commands
             {
                 def.Resolve();
             });
-            def.Resolve();
         }
 
         public string MessageAsString()

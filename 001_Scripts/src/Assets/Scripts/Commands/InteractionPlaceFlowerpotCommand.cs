@@ -65,9 +65,11 @@ namespace Assets.Scripts.Commands
 			}
 			else
 			{
-				// Unlike the cat command, this runs for every player not handled by the AI, local
-				// or remote.
-				TokenManager.Instance.ExtraPotPhase();
+				// As in the cat command, only a local human enters the extra pot phase.
+				if (game.LocalPlayers.Contains(PlayerId))
+				{
+					TokenManager.Instance.ExtraPotPhase();
+				}
 				def.Resolve();
 			}
 		}

@@ -107,7 +107,14 @@ namespace Assets.Scripts.Commands
 					
 					ThreadPool.QueueUserWorkItem(o => 
 					{
-						AIHolderBase<IAIObject<ICXGAI, Game>, ICXGAI, Game>.Instance.SelectedAI(playernumber).AI.PlantingPhase(GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data, MessageManager.Instance, PlayerId, false);
+						try
+						{
+							AIHolderBase<IAIObject<ICXGAI, Game>, ICXGAI, Game>.Instance.SelectedAI(playernumber).AI.PlantingPhase(GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data, MessageManager.Instance, PlayerId, false);
+						}
+						catch (Exception ex)
+						{
+							Db.LogException( ex.Message, ex );
+						}
 					});
 				}
 

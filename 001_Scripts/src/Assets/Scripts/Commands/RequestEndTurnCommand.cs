@@ -44,7 +44,7 @@ namespace Assets.Scripts.Commands
                     };
 
                     // The queue is cleared before the server answers. If the send fails, these
-                    // moves are not put back.
+                    // moves are put back in front of the queue.
                     MessageManager._.QueuedServerMessages.Clear();
 
                     MessageManager.GameHub.EndTurn(this.signal).Done(() =>
@@ -52,6 +52,7 @@ namespace Assets.Scripts.Commands
                         def.Resolve();
                     }).Fail(() =>
                     {
+                        MessageManager._.QueuedServerMessages.InsertRange(0, this.signal.Signals);
                         def.Reject();
                     });
                 }

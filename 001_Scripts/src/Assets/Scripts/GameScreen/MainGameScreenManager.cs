@@ -378,6 +378,7 @@ namespace Assets.Scripts.GameScreen {
                 PieceControlTweener.StartTransition("Exit");
                 GardenPathTweener.StartTransition("Exit");
                 chatShown = true;
+                menuShown = false;
                 zfMonoBehaviourSingleton<GameChatManager>._.HideAnims();
                 zfMonoBehaviourSingleton<GameChatManager>._.Shown = true;
             }
@@ -747,8 +748,8 @@ namespace Assets.Scripts.GameScreen {
 
                 zfMonoBehaviourSingleton<zfTransitionQueueManager>._.Play("PlayStart");
                 // Undo can resume only from the planting phase or a pending RetractScoringCube
-                // action. Any other pending action throws, and reverting is then left true, which
-                // blocks later undos.
+                // action. Any other pending action throws, after reverting is reset so that later
+                // undos still run.
                 if (LastStadium.RoundDescription.ActionToComplete == null) {
                     zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionPlantingPhase(LastStadium.CurrentPlayer);
                 }
@@ -767,6 +768,7 @@ namespace Assets.Scripts.GameScreen {
                     }
                 }
                 else {
+                    reverting = false;
                     throw new Exception("Dont know what to do with action: " + LastStadium.RoundDescription.ActionToComplete.Type);
                 }
 
