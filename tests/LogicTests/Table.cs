@@ -58,7 +58,7 @@ namespace LogicTests
             switch (pending)
             {
                 case AdvanceScoringCubeAction advance:
-                    mm.RequestCompleteInteger(p, BaseAILogic.GetAllAdvanceScroringCubeChoices(game, p, advance.Flowerpot, advance.Amount).First());
+                    mm.RequestCompleteInteger(p, BaseAILogic.GetAllAdvanceScoringCubeChoices(game, p, advance.Flowerpot, advance.Amount).First());
                     break;
                 case ChoseFlowerbedToScoreAction _:
                     mm.RequestCompleteInteger(p, 0);
@@ -73,7 +73,7 @@ namespace LogicTests
                     if (game.RoundDescription.ReplyType == ReplyType.Boolean)
                         mm.RequestCompleteBoolean(p, game.Players[p].ListOfAllowedScoreTracksToRetract().First());
                     else
-                        mm.RequestCompleteInteger(p, BaseAILogic.GetAllRetractScroringCubeChoices(game, p, retract.Flowerpot, retract.Amount).First());
+                        mm.RequestCompleteInteger(p, BaseAILogic.GetAllRetractScoringCubeChoices(game, p, retract.Flowerpot, retract.Amount).First());
                     break;
                 default:
                     var spot = BaseAILogic.GetAllPlaceSinglePieceChoices(game, p, false, 0).First();

@@ -26,7 +26,7 @@ namespace garvoVo.Logic.CXG.AI {
 		/// up. Flowerpots can rise while below 16 and plant covers while below 8. amount is not
 		/// used here.
 		/// </summary>
-		public static List<int> GetAllAdvanceScroringCubeChoices(Game game, Guid playerId, bool flowerpot, int amount) {
+		public static List<int> GetAllAdvanceScoringCubeChoices(Game game, Guid playerId, bool flowerpot, int amount) {
 			Player player = game.Players[playerId];
 			var choices = new List<int>();
 
@@ -79,7 +79,7 @@ namespace garvoVo.Logic.CXG.AI {
 		/// Lists the scorers that can move down. The lower limit is 1 for flowerpots and 0 for
 		/// plant covers. Equal values are removed the same way as when advancing.
 		/// </summary>
-		public static List<int> GetAllRetractScroringCubeChoices(Game game, Guid playerId, bool flowerpot, int amount) {
+		public static List<int> GetAllRetractScoringCubeChoices(Game game, Guid playerId, bool flowerpot, int amount) {
 			Player player = game.Players[playerId];
 			var choices = new List<int>();
 			if (flowerpot) {
@@ -443,30 +443,30 @@ namespace garvoVo.Logic.CXG.AI {
 		/// One cell can count up to 4 times.
 		/// </summary>
 		public static int CountHardBorders(Flowerbed bed) {
-			int perimiterSoftPieces = 0;
+			int hardBorders = 0;
 
 			// Cells that are empty, and the next cell is occupied.
 			if (bed.Darkside) {
-				perimiterSoftPieces = BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
-				                                     (BB5x5.ShiftDown(bed.OccupiedBB).bb | BB5x5.TOP_ROW));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
-				                                      (BB5x5.ShiftUp(bed.OccupiedBB).bb | BB5x5.BOTTOM_ROW));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
-				                                      (BB5x5.ShiftLeft(bed.OccupiedBB).bb | BB5x5.RIGHT_SIDE));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
-				                                      (BB5x5.ShiftRight(bed.OccupiedBB).bb | BB5x5.LEFT_SIDE));
+				hardBorders = BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
+				                             (BB5x5.ShiftDown(bed.OccupiedBB).bb | BB5x5.TOP_ROW));
+				hardBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
+				                              (BB5x5.ShiftUp(bed.OccupiedBB).bb | BB5x5.BOTTOM_ROW));
+				hardBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
+				                              (BB5x5.ShiftLeft(bed.OccupiedBB).bb | BB5x5.RIGHT_SIDE));
+				hardBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB).bb &
+				                              (BB5x5.ShiftRight(bed.OccupiedBB).bb | BB5x5.LEFT_SIDE));
 			} else {
-				perimiterSoftPieces = BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
-				                                     (BB5x5.ShiftDown(bed.OccupiedBB).bb | BB5x5.TOP_ROW));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
-				                                      (BB5x5.ShiftUp(bed.OccupiedBB).bb | BB5x5.BOTTOM_ROW));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
-				                                      (BB5x5.ShiftLeft(bed.OccupiedBB).bb | BB5x5.RIGHT_SIDE));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
-				                                      (BB5x5.ShiftRight(bed.OccupiedBB).bb | BB5x5.LEFT_SIDE));
+				hardBorders = BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
+				                             (BB5x5.ShiftDown(bed.OccupiedBB).bb | BB5x5.TOP_ROW));
+				hardBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
+				                              (BB5x5.ShiftUp(bed.OccupiedBB).bb | BB5x5.BOTTOM_ROW));
+				hardBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
+				                              (BB5x5.ShiftLeft(bed.OccupiedBB).bb | BB5x5.RIGHT_SIDE));
+				hardBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB).bb &
+				                              (BB5x5.ShiftRight(bed.OccupiedBB).bb | BB5x5.LEFT_SIDE));
 			}
 
-			return perimiterSoftPieces;
+			return hardBorders;
 		}
 
 		/// <summary>
@@ -474,30 +474,30 @@ namespace garvoVo.Logic.CXG.AI {
 		/// instead. The border is not counted.
 		/// </summary>
 		public static int CountSoftBorders(Flowerbed bed) {
-			int perimiterSoftPieces = 0;
+			int softBorders = 0;
 
 			// Cells that are empty, and the next cell is occupied.
 			if (bed.Darkside) {
-				perimiterSoftPieces = BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
-				                                     BB5x5.ShiftDown(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
-				                                      BB5x5.ShiftUp(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
-				                                      BB5x5.ShiftLeft(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
-				                                      BB5x5.ShiftRight(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
+				softBorders = BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
+				                             BB5x5.ShiftDown(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
+				softBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
+				                              BB5x5.ShiftUp(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
+				softBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
+				                              BB5x5.ShiftLeft(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
+				softBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB) &
+				                              BB5x5.ShiftRight(~bed.OccupiedBB & (bed.DarkSideBaseFlowerpotsBB | bed.DarkSideBasePlantCoversBB)));
 			} else {
-				perimiterSoftPieces = BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
-				                                     BB5x5.ShiftDown(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
-				                                      BB5x5.ShiftUp(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
-				                                      BB5x5.ShiftLeft(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
-				perimiterSoftPieces += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
-				                                      BB5x5.ShiftRight(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
+				softBorders = BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
+				                             BB5x5.ShiftDown(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
+				softBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
+				                              BB5x5.ShiftUp(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
+				softBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
+				                              BB5x5.ShiftLeft(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
+				softBorders += BB5x5.bitcount(~(bed.OccupiedBB | bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB) &
+				                              BB5x5.ShiftRight(~bed.OccupiedBB & (bed.LightSideBaseFlowerpotsBB | bed.LightSideBasePlantCoversBB)));
 			}
 
-			return perimiterSoftPieces;
+			return softBorders;
 		}
 
 		/// <summary>
@@ -584,29 +584,29 @@ namespace garvoVo.Logic.CXG.AI {
 				}
 			}
 
-			int Rresult = -1;
-			int Rlargest = -1;
+			int coverResult = -1;
+			int coverBestTotal = -1;
 			for (int i = 0; i < 3; i++) {
-				if (((player.PlantCoversScorers[i] + amount) < 8) && (player.PlantCoversScorers[i] + amount) > Rlargest) {
-					Rlargest = player.PlantCoversScorers[i] + amount;
-					Rresult = i;
+				if (((player.PlantCoversScorers[i] + amount) < 8) && (player.PlantCoversScorers[i] + amount) > coverBestTotal) {
+					coverBestTotal = player.PlantCoversScorers[i] + amount;
+					coverResult = i;
 				}
 			}
 
-			if (Rresult > -1) {
-				return Rresult;
+			if (coverResult > -1) {
+				return coverResult;
 			}
 
-			int RRresult = -1;
-			Rlargest = 99;
+			int lowestCoverResult = -1;
+			coverBestTotal = 99;
 			for (int i = 0; i < 3; i++) {
-				if ((player.PlantCoversScorers[i] + amount) < Rlargest) {
-					Rlargest = player.PlantCoversScorers[i] + amount;
-					RRresult = i;
+				if ((player.PlantCoversScorers[i] + amount) < coverBestTotal) {
+					coverBestTotal = player.PlantCoversScorers[i] + amount;
+					lowestCoverResult = i;
 				}
 			}
 
-			return RRresult;
+			return lowestCoverResult;
 		}
 
 		/// <summary>
@@ -618,31 +618,31 @@ namespace garvoVo.Logic.CXG.AI {
 			Player player = game.Players[playerId];
 
 			if (flowerpot) {
-				int Lresult = -1;
-				int Llargest = 99;
+				int flowerpotResult = -1;
+				int smallestFlowerpot = 99;
 				for (int i = 0; i < 3; i++) {
 					if (player.FlowerpotsScorers[i] > 6 && player.FlowerpotsScorers[i] <= 8) {
 						return i;
 					}
 
-					if ((player.FlowerpotsScorers[i] < Llargest) && (player.FlowerpotsScorers[i] > 1)) {
-						Llargest = player.FlowerpotsScorers[i];
-						Lresult = i;
+					if ((player.FlowerpotsScorers[i] < smallestFlowerpot) && (player.FlowerpotsScorers[i] > 1)) {
+						smallestFlowerpot = player.FlowerpotsScorers[i];
+						flowerpotResult = i;
 					}
 				}
 
-				return Lresult;
+				return flowerpotResult;
 			}
 
 			int result = -1;
-			int largest = 99;
+			int smallest = 99;
 			for (int i = 0; i < 3; i++) {
 				if (player.PlantCoversScorers[i] == 4) {
 					return i;
 				}
 
-				if (player.PlantCoversScorers[i] < largest && player.PlantCoversScorers[i] > 0) {
-					largest = player.PlantCoversScorers[i];
+				if (player.PlantCoversScorers[i] < smallest && player.PlantCoversScorers[i] > 0) {
+					smallest = player.PlantCoversScorers[i];
 					result = i;
 				}
 			}
@@ -658,14 +658,14 @@ namespace garvoVo.Logic.CXG.AI {
 		public static bool SmartScoringTypeChoice(Game game, Guid playerId) {
 			Player player = game.Players[playerId];
 
-			int largest = 99;
+			int smallestFlowerpot = 99;
 			for (int i = 0; i < 3; i++) {
 				if (player.FlowerpotsScorers[i] > 6 && player.FlowerpotsScorers[i] <= 8) {
 					return true;
 				}
 
-				if ((player.FlowerpotsScorers[i] < largest) && (player.FlowerpotsScorers[i] > 1)) {
-					largest = player.FlowerpotsScorers[i];
+				if ((player.FlowerpotsScorers[i] < smallestFlowerpot) && (player.FlowerpotsScorers[i] > 1)) {
+					smallestFlowerpot = player.FlowerpotsScorers[i];
 				}
 			}
 
@@ -674,7 +674,7 @@ namespace garvoVo.Logic.CXG.AI {
 					return false;
 				}
 
-				if (((player.PlantCoversScorers[i] * 2) < largest) && player.PlantCoversScorers[i] > 0) {
+				if (((player.PlantCoversScorers[i] * 2) < smallestFlowerpot) && player.PlantCoversScorers[i] > 0) {
 					return false;
 				}
 			}

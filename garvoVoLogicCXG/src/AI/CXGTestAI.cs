@@ -13,7 +13,7 @@ namespace garvoVo.Logic.CXG.AI
 
         public void AdvanceScoringCube( Game game, ICXGMessageManager messageManager, System.Guid playerId, bool flowerpot, int amount )
         {
-            List<int> choices = BaseAILogic.GetAllAdvanceScroringCubeChoices(game, playerId, flowerpot, amount);
+            List<int> choices = BaseAILogic.GetAllAdvanceScoringCubeChoices(game, playerId, flowerpot, amount);
             // Random.Next(n) returns 0 to n-1, so any index is valid. An empty choices list makes
             // it return 0 and the indexer throw, so each handler needs at least one legal option.
             messageManager.RequestCompleteInteger(playerId, choices[game.RandGenerator.Next(choices.Count)]);
@@ -21,7 +21,7 @@ namespace garvoVo.Logic.CXG.AI
 
         public void RetractScoringCube( Game game, ICXGMessageManager messageManager, System.Guid playerId, bool flowerpot, int amount )
         {
-            List<int> choices = BaseAILogic.GetAllRetractScroringCubeChoices(game, playerId, flowerpot, amount);
+            List<int> choices = BaseAILogic.GetAllRetractScoringCubeChoices(game, playerId, flowerpot, amount);
             messageManager.RequestCompleteInteger(playerId, choices[game.RandGenerator.Next(choices.Count)]);
         }
 
@@ -100,10 +100,10 @@ namespace garvoVo.Logic.CXG.AI
             messageManager.RequestCompleteIntegerArray(playerId, garden);
         }
 
-        public void TrackToRetract( Game data, ICXGMessageManager messageManager, System.Guid PlayerId )
+        public void TrackToRetract( Game game, ICXGMessageManager messageManager, System.Guid playerId )
         {   // simply returns a random track
             // Next(2) yields 0 or 1, so each of the two tracks has even odds.
-            messageManager.RequestCompleteBoolean( PlayerId, data.RandGenerator.Next( 2 ) == 1 );
+            messageManager.RequestCompleteBoolean( playerId, game.RandGenerator.Next( 2 ) == 1 );
         }
         #endregion
     }

@@ -165,9 +165,9 @@ namespace garvoVo.Logic.CXG.AI
             messageManager.RequestCompleteIntegerArray(playerId, game.Copy ? pieceIds : BaseAILogic.GetRandomRefillGarden(pieceIds, game.RandGenerator));
         }
 
-        public void TrackToRetract(Game data, ICXGMessageManager instance, Guid PlayerId)
+        public void TrackToRetract(Game game, ICXGMessageManager messageManager, Guid playerId)
         {
-            ChooseScoringTypeToRetract(data, instance, PlayerId);
+            ChooseScoringTypeToRetract(game, messageManager, playerId);
         }
 
         #endregion
@@ -182,8 +182,7 @@ namespace garvoVo.Logic.CXG.AI
         {
             var messageManager = new AIMessageManager { game = copy, Ai = this };
             budget = maxCandidates;
-            double value;
-            return Search(copy, messageManager, playerId, choices, 0, out value);
+            return Search(copy, messageManager, playerId, choices, 0, out _);
         }
 
         private BaseAILogic.Move Search(Game copy, AIMessageManager messageManager, Guid playerId, List<BaseAILogic.Move> choices, int depth, out double bestValue)

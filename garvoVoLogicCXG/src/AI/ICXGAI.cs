@@ -28,6 +28,6 @@ namespace garvoVo.Logic.CXG.AI
         void PlayerEndTurn(Game game, ICXGMessageManager messageManager, Guid playerId, bool forceend = false);
         void RefillGardenPath(Game game, ICXGMessageManager messageManager, Guid playerId, int[] pieceIds);
 
-        void TrackToRetract(Game data, ICXGMessageManager instance, Guid PlayerId);
+        void TrackToRetract(Game game, ICXGMessageManager messageManager, Guid playerId);
     }
 }
