@@ -36,7 +36,7 @@ namespace garvoVo.Logic.CXG.Controller
                 // The cat threshold is crossing from below 7 to 7 or more. For example, old level
                 // 5 + 3 = 8 earns a cat, while old level 7 + 3 does not. wasZero gates the bonus
                 // pot and is only true when this move lifts the cube off 0.
-                bool wasZeroOrLess = action.OldScorerLevel < 7 && game.Players[game.CurrentPlayer].HasFlowerbed();
+                bool belowCatThreshold = action.OldScorerLevel < 7 && game.Players[game.CurrentPlayer].HasFlowerbed();
                 bool wasZero = action.OldScorerLevel == 0 && game.Players[game.CurrentPlayer].HasFlowerbed();
                 var newLevel = action.OldScorerLevel + action.Amount;
                 // The level is capped at the top (16 for flowerpots, 8 for plant covers). The
@@ -78,7 +78,7 @@ namespace garvoVo.Logic.CXG.Controller
                     }
                 }
 
-                if (wasZeroOrLess && newLevel > 6 && game.Players[game.CurrentPlayer].HasFlowerbed())
+                if (belowCatThreshold && newLevel > 6 && game.Players[game.CurrentPlayer].HasFlowerbed())
                 {
                     // award cat
                     game.Players[game.CurrentPlayer].Cats++;
@@ -102,7 +102,7 @@ namespace garvoVo.Logic.CXG.Controller
                 }
                 // On the plant cover track the cat threshold is 4 and the top is 8. For example,
                 // old level 2 + 3 = 5 earns a cat.
-                bool wasZeroOrLess = action.OldScorerLevel < 4;
+                bool belowCatThreshold = action.OldScorerLevel < 4;
                 bool wasZero = action.OldScorerLevel == 0;
                 var newLevel = action.OldScorerLevel + action.Amount;
                 if (newLevel >= 8)
@@ -139,7 +139,7 @@ namespace garvoVo.Logic.CXG.Controller
                     }
                 }
 
-                if (wasZeroOrLess && newLevel > 3 && game.Players[game.CurrentPlayer].HasFlowerbed())
+                if (belowCatThreshold && newLevel > 3 && game.Players[game.CurrentPlayer].HasFlowerbed())
                 {
                     // award cat
                     game.Players[game.CurrentPlayer].Cats++;
@@ -176,7 +176,7 @@ namespace garvoVo.Logic.CXG.Controller
             //change gardener position
             //pop FIFO queue
 
-            var previousPlayer = new Guid(game.CurrentPlayer.ToString());
+            var previousPlayer = game.CurrentPlayer;
 
             // The previous player's id is kept before the turn passes, so the turn time helper can
             // be given both players.
@@ -395,7 +395,6 @@ namespace garvoVo.Logic.CXG.Controller
                 throw new Exception("Game is not in RefillPhase but in " + game.GamePhase);
             }
 
-            var p = game.Players[game.CurrentPlayer];
             refillAction.oldRambled = game.Rambled;
             refillAction.oldPlaced = game.Placed;
             game.Rambled = false;
@@ -465,7 +464,7 @@ namespace garvoVo.Logic.CXG.Controller
             }
         }
 
-        private static void ExecuteAwardBeehiveAction(CXGActionBase executeaction, Game game, ICXGMessageManager messageManager,
+        private static void ExecuteAwardBeehiveAction(CXGActionBase action, Game game, ICXGMessageManager messageManager,
             bool dofollowup)
         {
             // The same guard runs when the beehive action is queued. A queued award that is no
@@ -473,7 +472,7 @@ namespace garvoVo.Logic.CXG.Controller
             // silently and the game just continues.
             if ((game.Players[game.CurrentPlayer].Beehives == 0) && (game.BeehiveTokensAwarded < 2))
             {
-                game.PlayedActionList.Add(executeaction);
+                game.PlayedActionList.Add(action);
                 game.Players[game.CurrentPlayer].Beehives = 2 - game.BeehiveTokensAwarded;
                 game.BeehiveTokensAwarded++;
                 messageManager.DisplayPlayerEarnBeehive(game.Players[game.CurrentPlayer].Id, game.Players[game.CurrentPlayer].Beehives);
@@ -481,7 +480,7 @@ namespace garvoVo.Logic.CXG.Controller
 
             if (dofollowup)
             {
-                DoFollowupAction(executeaction, game, messageManager, dofollowup);
+                DoFollowupAction(action, game, messageManager, dofollowup);
             }
 
         }
@@ -541,13 +540,13 @@ namespace garvoVo.Logic.CXG.Controller
             // action run before everything already waiting.
             if (game.RoundDescription.EnqueuedActions.Count > 0)
             {
-                var lastAction = game.RoundDescription.EnqueuedActions.First();
+                var nextAction = game.RoundDescription.EnqueuedActions.First();
                 game.RoundDescription.EnqueuedActions.RemoveAt(0);
 
                 // set the flag if this is a copy -> we need it to only execute all actions on the copy
-                lastAction.wasEnqueued = game.Copy;
+                nextAction.wasEnqueued = game.Copy;
 
-                CheckAndExecuteAction(lastAction, game, messageManager, dofollowup);
+                CheckAndExecuteAction(nextAction, game, messageManager, dofollowup);
                 return;
             }
             else if (game.GamePhase != GamePhase.EndPhase)
@@ -628,7 +627,7 @@ namespace garvoVo.Logic.CXG.Controller
 
             var flowerbed = game.AllFlowerbeds[game.Players[game.CurrentPlayer].FlowerbedsIds[action.ChosenFlowerbedIndex]];
 
-            if (!FlowerbedController.CanPlayerSinglePiece(flowerbed, action.ChosenCoordinate))
+            if (!FlowerbedController.CanPlaceSinglePiece(flowerbed, action.ChosenCoordinate))
             {
                 throw new Exception("Can't place the cat because the spot is already taken");
             }
@@ -694,7 +693,7 @@ namespace garvoVo.Logic.CXG.Controller
             }
             var flowerbed = game.AllFlowerbeds[game.Players[game.CurrentPlayer].FlowerbedsIds[action.ChosenFlowerbedIndex]];
 
-            if (!FlowerbedController.CanPlayerSinglePiece(flowerbed, action.ChosenCoordinate))
+            if (!FlowerbedController.CanPlaceSinglePiece(flowerbed, action.ChosenCoordinate))
             {
                 throw new Exception("Can't place the cat because the spot is already taken");
             }
@@ -1074,8 +1073,8 @@ namespace garvoVo.Logic.CXG.Controller
             }
 
             game.Players[game.CurrentPlayer].Stats.CompletedFlowerbeds++;
-            int scorerAmount = 0, flowerpotAmount = 0;
-            FlowerbedController.GetScores(flowerbed, ref scorerAmount, ref flowerpotAmount);
+            int flowerpotAmount = 0, plantCoverAmount = 0;
+            FlowerbedController.GetScores(flowerbed, ref flowerpotAmount, ref plantCoverAmount);
             // Goes to the front so the full flowerbed is returned and replaced before any scorer
             // moves. The undo relies on finding it first in the queue.
             game.RoundDescription.EnqueuedActions.Insert(0,
@@ -1084,22 +1083,20 @@ namespace garvoVo.Logic.CXG.Controller
             // flowerbed index from it.
             game.RoundDescription.FlowerbedIndexReply = myaction.FlowerbedIndex;
 
-            // scorerAmount moves the flowerpot track and flowerpotAmount moves the plant cover
-            // track, as the Flowerpot flags below show. A track whose scorers are all at the top
-            // gets no action.
-            if ((scorerAmount > 0) && (!game.Players[game.CurrentPlayer].allScorersMaxed(true)))
-            {
-                game.RoundDescription.EnqueuedActions.Add(new AdvanceScoringCubeAction()
-                {
-                    Amount = scorerAmount,
-                    Flowerpot = true
-                });
-            }
-            if ((flowerpotAmount > 0) && (!game.Players[game.CurrentPlayer].allScorersMaxed(false)))
+            // A track whose scorers are all at the top gets no action.
+            if ((flowerpotAmount > 0) && (!game.Players[game.CurrentPlayer].allScorersMaxed(true)))
             {
                 game.RoundDescription.EnqueuedActions.Add(new AdvanceScoringCubeAction()
                 {
                     Amount = flowerpotAmount,
+                    Flowerpot = true
+                });
+            }
+            if ((plantCoverAmount > 0) && (!game.Players[game.CurrentPlayer].allScorersMaxed(false)))
+            {
+                game.RoundDescription.EnqueuedActions.Add(new AdvanceScoringCubeAction()
+                {
+                    Amount = plantCoverAmount,
                     Flowerpot = false
                 });
             }

@@ -51,7 +51,7 @@ namespace garvoVo.Logic.CXG.Controller
             }
         }
 
-        public static bool CanPlayerSinglePiece(Flowerbed flowerbed, Coordinate chosencoordinate)
+        public static bool CanPlaceSinglePiece(Flowerbed flowerbed, Coordinate chosencoordinate)
         {
             return !BB5x5.SquareOn(flowerbed.OccupiedBB, chosencoordinate.X, chosencoordinate.Y);
         }

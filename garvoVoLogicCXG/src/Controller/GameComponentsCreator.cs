@@ -179,7 +179,7 @@ namespace garvoVo.Logic.CXG.Controller
                 // The result is keyed by the flowerbed id (1 to 9), not by a running position.
                 // Callers should not assume the keys are 0..amount-1 or that they are contiguous
                 // when the beds were picked at random.
-                outcome[item] = CreateFlowerbeds(item);
+                outcome[item] = CreateFlowerbed(item);
             }
             return outcome;
         }
@@ -189,7 +189,7 @@ namespace garvoVo.Logic.CXG.Controller
         /// sides. An id outside 1 to 9 matches no case, so it returns a flowerbed with Id set and
         /// all four boards left unset.
         /// </summary>
-        private static Flowerbed CreateFlowerbeds(int id)
+        private static Flowerbed CreateFlowerbed(int id)
         {
             var flowerbed = new Flowerbed();
             // The id comes from the caller's list, which holds only values 1 to 9.

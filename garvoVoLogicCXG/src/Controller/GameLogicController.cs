@@ -129,7 +129,7 @@ namespace garvoVo.Logic.CXG.Controller
         /// </summary>
         public static Game CreateNewGame(GameType gameType, Guid gameId, int turnTimeInMinutes, List<PlayerIdNamePic> sortedPlayerNamePairs, CustomGameTimeoutMode customGameTimeoutMode)
         {
-            var randomSeed = (int)((DateTime.Now.Ticks - DateTime.Today.Ticks) / 10000);
+            var randomSeed = (int)((DateTime.Now.Ticks - DateTime.Today.Ticks) / TimeSpan.TicksPerMillisecond);
             return CreateNewGame(gameType, gameId, turnTimeInMinutes, sortedPlayerNamePairs, customGameTimeoutMode, randomSeed);
         }
 
@@ -185,9 +185,9 @@ namespace garvoVo.Logic.CXG.Controller
             // Throws if the player list is empty.
             retgame.CurrentPlayer = retgame.PlayerGuidsSorted[0];
 
-            var flowerbedIndices = retgame.AllFlowerbeds.Keys.ToList();
+            var flowerbedIds = retgame.AllFlowerbeds.Keys.ToList();
             int randomindex;
-            int flowerbedindex = 0;
+            int flowerbedId = 0;
 
             // Each player gets 2 cats and two different random beds, which are removed from the
             // pool so no bed is handed out twice. The first bed is initialized with false and the
@@ -195,22 +195,22 @@ namespace garvoVo.Logic.CXG.Controller
             foreach (var entry in retgame.Players)
             {
                 entry.Value.Cats = 2;
-                randomindex = retgame.RandGenerator.Next(flowerbedIndices.Count);
-                flowerbedindex = flowerbedIndices[randomindex];
-                flowerbedIndices.RemoveAt(randomindex);
-                FlowerbedController.InitializeFlowerbed(retgame.AllFlowerbeds[flowerbedindex],false);
-                entry.Value.FlowerbedsIds[0] = flowerbedindex;
+                randomindex = retgame.RandGenerator.Next(flowerbedIds.Count);
+                flowerbedId = flowerbedIds[randomindex];
+                flowerbedIds.RemoveAt(randomindex);
+                FlowerbedController.InitializeFlowerbed(retgame.AllFlowerbeds[flowerbedId],false);
+                entry.Value.FlowerbedsIds[0] = flowerbedId;
 
-                randomindex = retgame.RandGenerator.Next(flowerbedIndices.Count);
-                flowerbedindex = flowerbedIndices[randomindex];
-                flowerbedIndices.RemoveAt(randomindex);
-                FlowerbedController.InitializeFlowerbed(retgame.AllFlowerbeds[flowerbedindex], true);
-                entry.Value.FlowerbedsIds[1] = flowerbedindex;
+                randomindex = retgame.RandGenerator.Next(flowerbedIds.Count);
+                flowerbedId = flowerbedIds[randomindex];
+                flowerbedIds.RemoveAt(randomindex);
+                FlowerbedController.InitializeFlowerbed(retgame.AllFlowerbeds[flowerbedId], true);
+                entry.Value.FlowerbedsIds[1] = flowerbedId;
             }
-            // After the loop exactly one bed index remains, and it becomes the central flowerbed.
-            flowerbedindex = flowerbedIndices[0];
-            FlowerbedController.InitializeFlowerbed(retgame.AllFlowerbeds[flowerbedindex], false);
-            retgame.CentralFlowerBed = flowerbedindex;
+            // After the loop exactly one bed id remains, and it becomes the central flowerbed.
+            flowerbedId = flowerbedIds[0];
+            FlowerbedController.InitializeFlowerbed(retgame.AllFlowerbeds[flowerbedId], false);
+            retgame.CentralFlowerBed = flowerbedId;
             
             // Shuffles by giving each piece a random sort key. The first 16 pieces fill the 4×4
             // nursery row by row, and the rest, in shuffled order, become the garden path. This
@@ -379,7 +379,6 @@ namespace garvoVo.Logic.CXG.Controller
             if (game.GamePhase != GamePhase.PlantingPhase) throw new Exception("Game is not in PlantingPhase but in " + game.GamePhase);
             if (game.CurrentPlayer != playerId)
                 throw new Exception("Wrong player");
-            Player owner = game.Players[playerId];
             
             game.RoundDescription.ActionToComplete = new PlaceCatAction();
             
@@ -404,7 +403,6 @@ namespace garvoVo.Logic.CXG.Controller
             if (game.GamePhase != GamePhase.PlantingPhase) throw new Exception("Game is not in PlantingPhase but in " + game.GamePhase);
             if (game.CurrentPlayer != playerId)
                 throw new Exception("Wrong player");
-            Player owner = game.Players[playerId];
 
             // A PlaceFlowerpot action that is already pending is reused so its progress is kept.
             // Any other pending action is replaced.
@@ -435,7 +433,6 @@ namespace garvoVo.Logic.CXG.Controller
             if (game.GamePhase != GamePhase.PlantingPhase) throw new Exception("Game is not in PlantingPhase but in " + game.GamePhase);
             if (game.CurrentPlayer != playerId)
                 throw new Exception("Wrong player");
-            Player owner = game.Players[playerId];
 
             // Unlike the completion requests, this sends a fully described action to be checked
             // and executed, and does not fill a pending reply.
@@ -517,7 +514,6 @@ namespace garvoVo.Logic.CXG.Controller
             if (game.GamePhase != GamePhase.PlantingPhase) throw new Exception("Game is not in PlantingPhase but in " + game.GamePhase);
             if (game.CurrentPlayer != playerId)
                 throw new Exception("Wrong player");
-            Player owner = game.Players[playerId];
 
             ActionController.CheckAndExecuteAction(
                 new RambleAction(),
@@ -712,47 +708,46 @@ namespace garvoVo.Logic.CXG.Controller
         /// </summary>
         public TypeSwitch CreateServerEndTurnTypeSwitch<TMessageManager>(Game game, Guid garvoVoAccountId, TMessageManager msgman) where TMessageManager : IMessageManagerBase
         {
-            var g = game;
             var mm = (ICXGMessageManager)msgman;
             return new TypeSwitch()
                 .Case<RequestCompleteBooleanSignal>(step =>
                 {
-                    RequestCompleteBoolean(g, garvoVoAccountId, step.Boolean, mm, true);
+                    RequestCompleteBoolean(game, garvoVoAccountId, step.Boolean, mm, true);
                     mm.RequestCompleteBoolean(garvoVoAccountId, step.Boolean);
                 })
                 .Case<RequestCompleteIntegerArraySignal>(step =>
                 {
-                    RequestCompleteIntegerArray(g, garvoVoAccountId, step.Integerarray, mm, true);
+                    RequestCompleteIntegerArray(game, garvoVoAccountId, step.Integerarray, mm, true);
                     mm.RequestCompleteIntegerArray(garvoVoAccountId, step.Integerarray);
                 })
                 .Case<RequestCompleteIntegerSignal>(step =>
                 {
-                    RequestCompleteInteger(g, garvoVoAccountId, step.Integer, mm, true);
+                    RequestCompleteInteger(game, garvoVoAccountId, step.Integer, mm, true);
                     mm.RequestCompleteInteger(garvoVoAccountId, step.Integer);
                 })
                 .Case<RequestCompletePlacementSignal>(step =>
                 {
-                    RequestCompletePlacement(g, garvoVoAccountId, step.Coordinate, step.FlowerbedIndex, mm, true);
+                    RequestCompletePlacement(game, garvoVoAccountId, step.Coordinate, step.FlowerbedIndex, mm, true);
                     mm.RequestCompletePlacement(garvoVoAccountId, step.Coordinate, step.FlowerbedIndex);
                 })
                 .Case<RequestPlaceCatSignal>(step =>
                 {
-                    RequestPlaceCat(g, garvoVoAccountId, step.Coordinate, step.FlowerbedIndex, mm, true);
+                    RequestPlaceCat(game, garvoVoAccountId, step.Coordinate, step.FlowerbedIndex, mm, true);
                     mm.RequestPlaceCat(garvoVoAccountId, step.Coordinate, step.FlowerbedIndex);
                 })
                 .Case<RequestPlaceFlowerTileSignal>(step =>
                 {
-                    RequestPlaceFlowerTile(g, garvoVoAccountId, step.PieceId, step.Orientation, step.Flipped, step.StartCoordinate, step.FlowerbedIndex, step.NurseryCoordinate, mm, true);
+                    RequestPlaceFlowerTile(game, garvoVoAccountId, step.PieceId, step.Orientation, step.Flipped, step.StartCoordinate, step.FlowerbedIndex, step.NurseryCoordinate, mm, true);
                     mm.RequestPlaceFlowerTile(garvoVoAccountId, step.PieceId, step.Orientation, step.Flipped, step.StartCoordinate, step.FlowerbedIndex, step.NurseryCoordinate);
                 })
                 .Case<RequestPlaceFlowerpotSignal>(step =>
                 {
-                    RequestPlaceFlowerpot(g, garvoVoAccountId, step.Coordinate, step.FlowerbedIndex, mm, true);
+                    RequestPlaceFlowerpot(game, garvoVoAccountId, step.Coordinate, step.FlowerbedIndex, mm, true);
                     mm.RequestPlaceFlowerpot(garvoVoAccountId, step.Coordinate, step.FlowerbedIndex);
                 })
                 .Case<RequestRambleSignal>(step =>
                 {
-                    RequestRamble(g, garvoVoAccountId, mm, true);
+                    RequestRamble(game, garvoVoAccountId, mm, true);
                     mm.RequestRamble(garvoVoAccountId);
                 });
         }

@@ -55,7 +55,6 @@ namespace garvoVo.Logic.CXG.Controller
         
         private static bool EvaluateHasCatPrecondition(PreconditionBase precondition, Game game)
         {
-            HasCatPrecondition preconHasCat = (HasCatPrecondition)precondition;
             // Checks the current player from the game, not any player passed in; zero cats fails.
             return game.Players[game.CurrentPlayer].Cats > 0;
         }
