@@ -33,18 +33,18 @@ namespace Assets.Scripts.Commands
 
         public Promise<Exception> Execute()
         {
-            var promise = new Deferred<Exception>();
+            var def = new Deferred<Exception>();
 
             // The player's position in PlayerGuidsSorted picks its PlayerInfos entry; IndexOf
             // gives -1 for an id not in the game.
             zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.IndexOf(PlayerId)].StopAIAnimation();
 
-            GameLogicController.RequestPlaceFlowerTile(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data, PlayerId, PieceId, Orientation, Flipped, StartCoordinate, FlowerbedIndex, NurseryCoordinate, (ICXGMessageManager)zfMonoBehaviourSingleton<MessageManager>.Instance, true);
+            GameLogicController.RequestPlaceFlowerTile(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data, PlayerId, PieceId, Orientation, Flipped, StartCoordinate, FlowerbedIndex, NurseryCoordinate, zfMonoBehaviourSingleton<MessageManager>.Instance, true);
 
             // Resolves at once with no error; an exception from the request escapes Execute
             // instead of reaching the promise.
-            promise.Resolve();
-            return promise;
+            def.Resolve();
+            return def;
         }
 
         public string MessageAsString()

@@ -25,19 +25,19 @@ namespace Assets.Scripts.Commands
 
         public Promise<Exception> Execute()
         {
-            var promise = new Deferred<Exception>();
+            var def = new Deferred<Exception>();
 
             // PlayerId must be in PlayerGuidsSorted, or IndexOf returns -1 as the PlayerInfos
             // index.
             zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.IndexOf(PlayerId)].StopAIAnimation();
 
             GameLogicController.RequestPlaceFlowerpot(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data, PlayerId, Coordinate, FlowerbedIndex,
-                (ICXGMessageManager)zfMonoBehaviourSingleton<MessageManager>.Instance, true);
+                zfMonoBehaviourSingleton<MessageManager>.Instance, true);
 
             // Resolved straight after the request returns; anything the request throws never
             // reaches the promise.
-            promise.Resolve();
-            return promise;
+            def.Resolve();
+            return def;
         }
 
         public string MessageAsString()

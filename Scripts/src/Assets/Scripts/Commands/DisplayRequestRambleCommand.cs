@@ -19,14 +19,14 @@ namespace Assets.Scripts.Commands
 
         public Promise<Exception> Execute()
         {
-            var promise = new Deferred<Exception>();
+            var def = new Deferred<Exception>();
             // PlayerInfos is indexed by seat order in PlayerGuidsSorted; an unknown id yields -1.
             zfMonoBehaviourSingleton<MainGameScreenManager>.Instance.PlayerInfos[zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.IndexOf(playerId)].StopAIAnimation();
 
-            GameLogicController.RequestRamble(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data, playerId, (ICXGMessageManager)zfMonoBehaviourSingleton<MessageManager>.Instance, true);
+            GameLogicController.RequestRamble(zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>.Instance.GetCurrentGameData().Data, playerId, zfMonoBehaviourSingleton<MessageManager>.Instance, true);
             // Resolves synchronously; a throw from RequestRamble escapes Execute.
-            promise.Resolve();
-            return promise;
+            def.Resolve();
+            return def;
         }
 
         public string MessageAsString()
