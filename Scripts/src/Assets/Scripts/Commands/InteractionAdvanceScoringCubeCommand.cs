@@ -49,7 +49,7 @@ namespace Assets.Scripts.Commands
 
         private void DoExecute(global::Promises.Deferred<global::System.Exception> def)
         {
-            var gameHolder = GameHolder._.GetCurrentGameData();
+            var gameData = GameHolder._.GetCurrentGameData();
             if (MainGameScreenManager.Instance.InTutorial)
             {
                 // At tutorial step 205, advancing the cube is what moves the tutorial on.
@@ -60,14 +60,13 @@ namespace Assets.Scripts.Commands
             }
             // This covers AI seats in a local game and, under AlwaysAI, local players as well.
             // Such a local player also takes the interactive branch below.
-            if ((gameHolder.IsLocal && gameHolder.AiPlayers.Contains(PlayerId)) || (AIHolder._.AlwaysAI && gameHolder.LocalPlayers.Contains(PlayerId)))
+            if ((gameData.IsLocal && gameData.AiPlayers.Contains(PlayerId)) || (AIHolder._.AlwaysAI && gameData.LocalPlayers.Contains(PlayerId)))
             {
-                int playernumber = gameHolder.Data.PlayerGuidsSorted.IndexOf(PlayerId);
+                int playernumber = gameData.Data.PlayerGuidsSorted.IndexOf(PlayerId);
 
-                var component = MainGameScreenManager.Instance.PlayerInfos[gameHolder.Data.PlayerGuidsSorted.IndexOf(PlayerId)];
-                component.StartAIAnimation();
+                MainGameScreenManager.Instance.PlayerInfos[gameData.Data.PlayerGuidsSorted.IndexOf(PlayerId)].StartAIAnimation();
 
-                // The worker reads the current game when it runs, not the gameHolder captured
+                // The worker reads the current game when it runs, not the gameData captured
                 // above. Its exceptions are only logged, and def does not wait for it.
                 ThreadPool.QueueUserWorkItem((o) => {
                     try {
@@ -80,10 +79,10 @@ namespace Assets.Scripts.Commands
             }
             // Local players get the interactive advance with End Turn disabled, and def resolves
             // when that finishes. Other players get the remote display.
-            if (gameHolder.LocalPlayers.Contains(PlayerId))
+            if (gameData.LocalPlayers.Contains(PlayerId))
             {
                 EndTurnButton.Instance.Deactivate();
-                MainGameScreenManager.Instance.PlayerInfos[gameHolder.Data.PlayerGuidsSorted.IndexOf(PlayerId)].InteractionAdvanceScoringCube(Flowerpot, Amount, gameHolder.Data.Players[PlayerId])
+                MainGameScreenManager.Instance.PlayerInfos[gameData.Data.PlayerGuidsSorted.IndexOf(PlayerId)].InteractionAdvanceScoringCube(Flowerpot, Amount, gameData.Data.Players[PlayerId])
                     .Done(() =>
                         {
                             def.Resolve();
@@ -91,8 +90,8 @@ namespace Assets.Scripts.Commands
             }
             else
             {
-                MainGameScreenManager.Instance.PlayerInfos[gameHolder.Data.PlayerGuidsSorted.IndexOf(PlayerId)]
-                    .SetupRemoteScoring(gameHolder.Data.Players[PlayerId])
+                MainGameScreenManager.Instance.PlayerInfos[gameData.Data.PlayerGuidsSorted.IndexOf(PlayerId)]
+                    .SetupRemoteScoring(gameData.Data.Players[PlayerId])
                     .Done(() => {
                         def.Resolve();
                     });
