@@ -33,8 +33,7 @@ namespace Assets.Scripts.Commands.Display
              // Rebuilds a fresh game from the parameters it was created with, including its random
              // seed, so the reload starts from the same settings.
              var additionaldata = (CXGAdditionalData)game.NetworkGameInfos.AdditionalGameData;
-             var newgame = GameLogicController.CreateNewGame(additionaldata.GameType, additionaldata.GameId, additionaldata.TurnTimeInMinutes, additionaldata.SortedPlayerNamePairs, additionaldata.CustomGameTimeoutMode, additionaldata.RandomSeed);
-             return newgame;
+             return GameLogicController.CreateNewGame(additionaldata.GameType, additionaldata.GameId, additionaldata.TurnTimeInMinutes, additionaldata.SortedPlayerNamePairs, additionaldata.CustomGameTimeoutMode, additionaldata.RandomSeed);
          }
 
          protected override void StartGame(Game game)
