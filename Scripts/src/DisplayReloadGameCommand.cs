@@ -18,7 +18,7 @@ public class DisplayReloadGameCommand : DisplayReloadGameCommandBase<Game, Playe
 
     }
 
-    protected override void AdditonalSetup()
+    protected override void AdditionalSetup()
     {
         
     }

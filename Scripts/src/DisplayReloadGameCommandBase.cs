@@ -28,7 +28,7 @@ public abstract class DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics> 
         {
             GameScreenOpener.Reopen<TGame, TPlayer, TStatistics>(game, isLocal, seat => AIHolder.Instance.InitAI(seat, (Game)(object)game, true), () =>
             {
-                AdditonalSetup();
+                AdditionalSetup();
                 AdditionalStartGameAnimations().Done(() =>
                 {
                     DisplayReloadGameV2Command.ResumeTurn((Game)(object)game);
@@ -43,7 +43,7 @@ public abstract class DisplayReloadGameCommandBase<TGame, TPlayer, TStatistics> 
         return def.Promise();
     }
 
-    protected abstract void AdditonalSetup();
+    protected abstract void AdditionalSetup();
 
     protected abstract Promise AdditionalStartGameAnimations();
 

@@ -30,7 +30,7 @@ public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics
         var def = new Deferred<Exception>();
         try
         {
-            game = CreateGameFromAddtionalData(recorded);
+            game = CreateGameFromAdditionalData(recorded);
             StartGame(game);
             foreach (var step in recorded.GetAllTurnSteps())
             {
@@ -44,7 +44,7 @@ public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics
             {
                 if (LoadingBlockerManager.Instance != null)
                     LoadingBlockerManager.Instance.HideBlock();
-                AdditonalSetup();
+                AdditionalSetup();
                 AdditionalStartGameAnimations().Done(() =>
                 {
                     if (game.MetaGameInfos.GameEnded)
@@ -62,7 +62,7 @@ public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics
         return def.Promise();
     }
 
-    protected abstract TGame CreateGameFromAddtionalData(TGame game);
+    protected abstract TGame CreateGameFromAdditionalData(TGame game);
 
     protected abstract void StartGame(TGame game);
 
@@ -70,7 +70,7 @@ public abstract class DisplayReloadGameV2CommandBase<TGame, TPlayer, TStatistics
 
     protected abstract void InitAI(int index);
 
-    protected abstract void AdditonalSetup();
+    protected abstract void AdditionalSetup();
 
     protected abstract Promise AdditionalStartGameAnimations();
 

@@ -28,7 +28,7 @@ namespace Assets.Scripts.Commands.Display
              ReloadMessageManager.HandleMessage(action);
          }
 
-         protected override Game CreateGameFromAddtionalData(Game game)
+         protected override Game CreateGameFromAdditionalData(Game game)
          {
              // Rebuilds a fresh game from the parameters it was created with, including its random
              // seed, so the reload starts from the same settings.
@@ -43,7 +43,7 @@ namespace Assets.Scripts.Commands.Display
              new GameLogicController().StartGame(game, new CXGDummyMessageManager());
          }
 
-         protected override void AdditonalSetup()
+         protected override void AdditionalSetup()
          {
              ((MenuManager)MenuManager.Instance).AdditionalBackgrounds.SetActive(false);
          }
