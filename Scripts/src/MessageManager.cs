@@ -416,7 +416,7 @@ public class MessageManager : ClientMessageManagerBase<Game, Player, Statistics,
             var message = (args.Message as NotifyAiTakeOverMessage);
             if (GameHolderBase<Game, Player, Statistics>._.Games.ContainsKey(message.GameId))
             {
-                ICXGMessageManager messageManager = message.GameId == GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid ? (ICXGMessageManager)this : new CXGDummyMessageManager();
+                ICXGMessageManager messageManager = message.GameId == GameHolderBase<Game, Player, Statistics>._.CurrentGameGuid ? this : new CXGDummyMessageManager();
                 GameLogicController.AITakeOver(GameHolderBase<Game, Player, Statistics>._.Games[message.GameId].Data, message.PlayerId, messageManager);
 
                 // LocalPlayers is checked only after AITakeOver has run. When the taken-over seat
