@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class OrthographicCameraController : MonoBehaviour
 {
-	float resolution;
+	float aspectRatio;
 	float orthoWidth = 14.56f;
 
 	void Awake () 
@@ -15,10 +15,10 @@ public class OrthographicCameraController : MonoBehaviour
 	
 	void Update ()
 	{
-		float newResolution = (float)Screen.width/(float)Screen.height;
+		float newAspectRatio = (float)Screen.width/Screen.height;
         // Recomputes only when the aspect ratio changes, for example on rotation or a window
         // resize.
-        if (newResolution != resolution)
+        if (newAspectRatio != aspectRatio)
         {
 			UpdateCamera();
 		}
@@ -26,7 +26,7 @@ public class OrthographicCameraController : MonoBehaviour
 
 	void UpdateCamera()
 	{
-		resolution = (float)Screen.width/(float)Screen.height;
+		aspectRatio = (float)Screen.width/Screen.height;
 		// Half-height = width times height over screen width; at 1920x1080 this gives
 		// 14.56*1080/1920 = 8.19.
 		GetComponent<Camera>().orthographicSize = orthoWidth/Screen.width*Screen.height;
