@@ -161,7 +161,7 @@ public class PieceControlManager : zfMonoBehaviourSingleton<PieceControlManager>
         var bed = CurrentBed;
         
         var drag = CurrentPiece.GetComponent<PuzzlePieceDragHandler>();
-        if (drag != null) { ((PuzzlePieceDragHandler)drag).Blink(false); }
+        if (drag != null) { drag.Blink(false); }
 
         // Indices 0-35 are flower tiles, 36 is the cat and 37 the flowerpot; only flower tiles get
         // placement effects.
