@@ -35,8 +35,6 @@ public class TokenManager : zfMonoBehaviourSingleton<TokenManager>
 			IsPotPhase = false;
 		}
 		
-		GameData<Game, Player, Statistics> data = GameHolder.Instance.GetCurrentGameData();
-		
 		catCounterText.text = game.Players[game.CurrentPlayer].Cats + "";
 	}
 	
