@@ -93,14 +93,14 @@ public class TokenDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, 
             screenTokensPosition = new Vector3(Input.mousePosition.x + Screen.width * ParameterHolder.Instance.DragDisplacement.x, Input.mousePosition.y + ParameterHolder.Instance.DragDisplacement.y * Screen.height, Input.mousePosition.z);
         }
 
-        Ray newPosition = Camera.main.ScreenPointToRay(screenTokensPosition);
+        Ray cameraRay = Camera.main.ScreenPointToRay(screenTokensPosition);
 
         float distance;
-        if (MainGameScreenManager.Instance.GroundPlane.Raycast(newPosition, out distance))
+        if (MainGameScreenManager.Instance.GroundPlane.Raycast(cameraRay, out distance))
         {
             // Stopping 2 units short of the ground plane along the camera ray keeps the token in
             // front of the board.
-            draggedObject.transform.position = newPosition.GetPoint((distance - 2));
+            draggedObject.transform.position = cameraRay.GetPoint((distance - 2));
         }
 
         // With DragTriggerDir.None, OnDrag never leaves TriggerDist, because both axis checks
@@ -151,14 +151,14 @@ public class TokenDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, 
                 screenTokensPosition = new Vector3(Input.mousePosition.x + Screen.width * ParameterHolder.Instance.DragDisplacement.x,
                     Input.mousePosition.y + ParameterHolder.Instance.DragDisplacement.y * Screen.height, Input.mousePosition.z);
             }
-            Ray newPosition = Camera.main.ScreenPointToRay(screenTokensPosition);
+            Ray cameraRay = Camera.main.ScreenPointToRay(screenTokensPosition);
             
             float distance;
             TileGO tile = draggedObject.GetComponent<TileGO>();
             tile.Origin = TokenOrigin.Instance.transform;
-            if (MainGameScreenManager.Instance.GroundPlane.Raycast(newPosition, out distance))
+            if (MainGameScreenManager.Instance.GroundPlane.Raycast(cameraRay, out distance))
             {
-                draggedObject.transform.position = newPosition.GetPoint((distance - 2));
+                draggedObject.transform.position = cameraRay.GetPoint((distance - 2));
             }
             // The probe points down the piece's local axis, reversed when the piece is flipped.
             Vector3 direction =  -draggedObject.transform.up;
@@ -320,7 +320,7 @@ public class TokenDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, 
 
         // Shared ending for every drop path. It resets the state, plays the sound for the prefab's
         // kind and shows the info panel again.
-        Action revert = new Action(() =>
+        Action revert = () =>
         {
             DragState = DragState.Waiting;
             
@@ -330,7 +330,7 @@ public class TokenDragHandler : MonoBehaviour, IBeginDragHandler, IDragHandler, 
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("ReleaseTile");
             }
             GameInfoManager.Instance.Show();
-        });
+        };
 
         // The dropped piece becomes the current piece in every branch, including the one that
         // returns it.
