@@ -21,18 +21,17 @@ public class DisplayStartGameCommand : DisplayStartGameCommandBase<Game, Player,
         var game = GameLogicController.CreateNewGame(gameType, gameId, turntimeminutes, PlayerIdNamePics, CustomGameTimeoutMode.CanBeIgnored);
         // AiPlayers and LocalPlayers start empty; the aiplayers and localplayers given to the
         // constructor are not copied in here.
-        GameData<Game, Player, Statistics> data = new GameData<Game, Player, Statistics>() { Data = game, IsLocal = local, AiPlayers = new List<Guid>(), LocalPlayers = new List<Guid>()};
-        return data;
+        return new GameData<Game, Player, Statistics>() { Data = game, IsLocal = local, AiPlayers = new List<Guid>(), LocalPlayers = new List<Guid>()};
     }
 
     protected override void InitAIs(Guid gameID)
     {
-        var m = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[gameID];
-        foreach (var guid in m.AiPlayers)
+        var gameData = zfMonoBehaviourSingleton<GameHolderBase<Game, Player, Statistics>>._.Games[gameID];
+        foreach (var guid in gameData.AiPlayers)
         {
             // InitAI takes the AI's seat index in PlayerGuidsSorted, not its Guid; with no AI
             // players nothing is set up.
-            zfMonoBehaviourSingleton<AIHolderBase<IAIObject<ICXGAI, Game>, ICXGAI, Game>>._.InitAI(m.Data.PlayerGuidsSorted.IndexOf(guid), m.Data, true);
+            zfMonoBehaviourSingleton<AIHolderBase<IAIObject<ICXGAI, Game>, ICXGAI, Game>>._.InitAI(gameData.Data.PlayerGuidsSorted.IndexOf(guid), gameData.Data, true);
         }
     }
 }
