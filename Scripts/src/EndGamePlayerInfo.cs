@@ -43,7 +43,7 @@ public class EndGamePlayerInfo : MonoBehaviour {
         Name.text = player.Name;
         // -1 matches no badge index, so every rank image stays hidden unless a new rank name was
         // read.
-        int newLastNdx = -1;
+        int rankImageIndex = -1;
         var ratingResults = GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data.NetworkGameInfos?.EloMatchResults;
         if(ratingResults != null) {
             var result = ratingResults.FirstOrDefault((res) => res.AccountId == player.Id);
@@ -51,7 +51,7 @@ public class EndGamePlayerInfo : MonoBehaviour {
             NewElo.text = result.NewPlayerRank.PublicRating.ToString();
 
             // The badge index is the rank name from its fifth character on, parsed as an integer.
-            newLastNdx = Convert.ToInt32(result.NewPlayerRank.RankName.Substring(4));
+            rankImageIndex = Convert.ToInt32(result.NewPlayerRank.RankName.Substring(4));
             EloArrow.enabled = true;
         }
         else {
@@ -61,7 +61,7 @@ public class EndGamePlayerInfo : MonoBehaviour {
         }
 
         for (int i = 0; i < RankImages.Length; i++) {
-            RankImages[i].enabled = i == newLastNdx;
+            RankImages[i].enabled = i == rankImageIndex;
         }
 
         int[] scores = GetPoints(player);
@@ -69,7 +69,7 @@ public class EndGamePlayerInfo : MonoBehaviour {
         Pots.text = scores[0].ToString();
         Cloche.text = scores[1].ToString();
         BeeHive.text = scores[2].ToString();
-        Score.text = string.Empty + scores[3].ToString();
+        Score.text = scores[3].ToString();
 
         ProfileButton.onClick.RemoveAllListeners();
         ProfileButton.onClick.AddListener(() => MainGameScreenManager.Instance.ShowSmallProfile(GameHolderBase<Game, Player, Statistics>.Instance.GetCurrentGameData().Data.PlayerGuidsSorted.IndexOf(player.Id)));
