@@ -79,7 +79,7 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
         {
             // The tile prefab is spawned only to take its first child. The child moves into
             // PathContent and the wrapper goes back to the pool.
-            var copy = TrashMan.spawn(Prefabholder.@_.GetTileImagePrefab(p));
+            var copy = TrashMan.spawn(Prefabholder._.GetTileImagePrefab(p));
             var child = copy.transform.GetChild(0);
             child.transform.SetParent(PathContent);
             tmpTransforms.Add(child);
@@ -245,7 +245,7 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
             if (nr >= 4 - pieceCount)
             {
                 Db.Log("HidePiece");
-                var copy = TrashMan.spawn(Prefabholder.@_.GetTileImagePrefab(p));
+                var copy = TrashMan.spawn(Prefabholder._.GetTileImagePrefab(p));
                 var child = copy.transform.GetChild(0);
                 child.transform.SetParent(PathContent);
                 tmpTransforms.Add(child);

@@ -29,9 +29,9 @@ public class RunningGamePlayer: MonoBehaviour
 		if (player.Name.Contains("("))
 		{
 			var name = ParameterHolder.TrimAIName(player.Name);
-			if (zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames.Contains(name))
+			if (zfMonoBehaviourSingleton<ParameterHolder>._.AINames.Contains(name))
 			{
-				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames,name);
+				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
 				player.ImageUrl = "AI_"+aiName;
 			}
 		}
@@ -61,9 +61,9 @@ public class RunningGamePlayer: MonoBehaviour
 		if (playername.Contains("("))
 		{
 			var name = ParameterHolder.TrimAIName(playername);
-			if (zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames.Contains(name))
+			if (zfMonoBehaviourSingleton<ParameterHolder>._.AINames.Contains(name))
 			{
-				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames,name);
+				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
 				imageurl = "AI_"+aiName;
 			}
 		}

@@ -57,7 +57,7 @@ namespace Assets.Scripts.GameScreen {
             if (!Tutorial) {
                 zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Hide();
             }
-            zfMonoBehaviourSingleton<OptionsManager>.@_.SetSpeed(-1);
+            zfMonoBehaviourSingleton<OptionsManager>._.SetSpeed(-1);
             ToPlayerInfoView();
             FlowerBedContainer.localPosition = new Vector3(17f, 0f, 0f);
             zfMonoBehaviourSingleton<ReplayManager>.Instance.gameObject.SetActive(value: false);
