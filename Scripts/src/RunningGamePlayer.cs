@@ -31,8 +31,8 @@ public class RunningGamePlayer: MonoBehaviour
 			var name = ParameterHolder.TrimAIName(player.Name);
 			if (zfMonoBehaviourSingleton<ParameterHolder>._.AINames.Contains(name))
 			{
-				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
-				player.ImageUrl = "AI_"+aiName;
+				int aiIndex = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
+				player.ImageUrl = "AI_"+aiIndex;
 			}
 		}
 		
@@ -63,8 +63,8 @@ public class RunningGamePlayer: MonoBehaviour
 			var name = ParameterHolder.TrimAIName(playername);
 			if (zfMonoBehaviourSingleton<ParameterHolder>._.AINames.Contains(name))
 			{
-				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
-				imageurl = "AI_"+aiName;
+				int aiIndex = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
+				imageurl = "AI_"+aiIndex;
 			}
 		}
 		
