@@ -38,8 +38,8 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
     {
         var posArray = new Vector2[children.Count];
 
-        var boundarys = PathContent.GetComponent<RectTransform>().sizeDelta.x;
-        var startPos = boundarys * -0.5f;
+        var contentWidth = PathContent.GetComponent<RectTransform>().sizeDelta.x;
+        var startPos = contentWidth * -0.5f;
         for (int i = 0; i < children.Count; i++)
         {
             var rect = children[i].GetComponent<RectTransform>();
@@ -48,7 +48,7 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
             startPos += rect.sizeDelta.x * 0.5f;
         }
 
-        var remainSpace = (boundarys * 0.5f) - startPos;
+        var remainSpace = (contentWidth * 0.5f) - startPos;
         var offset = Mathf.Min(remainSpace / (children.Count - 1), 100);
         for (int i = 0; i < children.Count; i++)
         {
