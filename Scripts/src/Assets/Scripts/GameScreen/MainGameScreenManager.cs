@@ -51,10 +51,10 @@ namespace Assets.Scripts.GameScreen {
 
         // PUBLIC
 
-        public Promises.Promise InitGameScreen(bool Reloading, bool Tutorial, Guid gameId) {
+        public Promises.Promise InitGameScreen(bool reloading, bool tutorial, Guid gameId) {
             var def = new Promises.Deferred();
-            InTutorial = Tutorial;
-            if (!Tutorial) {
+            InTutorial = tutorial;
+            if (!tutorial) {
                 zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.Hide();
             }
             zfMonoBehaviourSingleton<OptionsManager>._.SetSpeed(-1);
@@ -69,17 +69,17 @@ namespace Assets.Scripts.GameScreen {
 
             if (gameData.IsLocal == false) {
                 if (gameData.LocalPlayers.Count > 0) {
-                    int playerId = gameData.Data.PlayerGuidsSorted.IndexOf(gameData.LocalPlayers[0]);
+                    int playerIndex = gameData.Data.PlayerGuidsSorted.IndexOf(gameData.LocalPlayers[0]);
                     zfMonoBehaviourSingleton<GameChatManager>.Instance.Setup(gameData.Data.Players[gameData.LocalPlayers[0]].Name,
-                        gameData.Data.Id, playerId, true, gameData.LocalPlayers[0]);
+                        gameData.Data.Id, playerIndex, true, gameData.LocalPlayers[0]);
                 }
                 zfMonoBehaviourSingleton<GameChatManager>.Instance.Clear();
                 MessageManager.GameHub.RequestChatThreadForGame(new garvoVo.BaseLogic.garvoVoMessaging.Signals.GuidSignal(gameData.Data.Id)).Done(signal => {
                     foreach (var message in signal.ChatThread.ChatMessages) {
                         var player = gameData.Data.Players[message.Sender];
-                        var player_id = gameData.Data.PlayerGuidsSorted.IndexOf(player.Id);
+                        var playerIndex = gameData.Data.PlayerGuidsSorted.IndexOf(player.Id);
 
-                        zfMonoBehaviourSingleton<GameChatManager>.Instance.AddChat(message.Message, player_id, player.Name, addHighlightAnimation: false);
+                        zfMonoBehaviourSingleton<GameChatManager>.Instance.AddChat(message.Message, playerIndex, player.Name, addHighlightAnimation: false);
                     }
                 });
             }
@@ -404,12 +404,12 @@ namespace Assets.Scripts.GameScreen {
                 // Copy is cleared before serializing, so the stored snapshot is not marked as a
                 // copy.
                 LastStadium.Copy = false;
-                var conv = Assets._GarvoVoLibs.Net.JsonHelper.Serialize(LastStadium);
+                var json = Assets._GarvoVoLibs.Net.JsonHelper.Serialize(LastStadium);
 
                 var dir = "/games";
                 UnifiedIO.Directory.Create(dir);
                 // One file is kept per game id, and each save overwrites the previous one.
-                UnifiedIO.File.WriteText(dir + "/" + LastStadium.Id + ".gam", conv);
+                UnifiedIO.File.WriteText(dir + "/" + LastStadium.Id + ".gam", json);
 
             }
             catch (Exception e) {
@@ -756,7 +756,7 @@ namespace Assets.Scripts.GameScreen {
                 else if (LastStadium.RoundDescription.ActionToComplete.Type == ActionType.RetractScoringCube) {
                     Assets.Scripts.Commands.InteractionRetractScoringCubeCommand.DoInOne = false;
 
-                    var casted = (RetractScoringCubeAction)LastStadium.RoundDescription.ActionToComplete;
+                    var action = (RetractScoringCubeAction)LastStadium.RoundDescription.ActionToComplete;
                     // With more than one allowed track the player must pick one. With a single
                     // track, the retraction is requested directly with the stored flowerpot and
                     // amount.
@@ -764,7 +764,7 @@ namespace Assets.Scripts.GameScreen {
                         zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionTrackToRetract(LastStadium.CurrentPlayer);
                     }
                     else {
-                        zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionRetractScoringCube(LastStadium.CurrentPlayer, casted.Flowerpot, casted.Amount);
+                        zfMonoBehaviourSingleton<MessageManager>.Instance.InteractionRetractScoringCube(LastStadium.CurrentPlayer, action.Flowerpot, action.Amount);
                     }
                 }
                 else {
