@@ -345,14 +345,14 @@ namespace Assets.Scripts.GameScreen {
                 // false to FullyLoaded and then opens the running-games list.
                 if (!toRunning) {
                     MonoBehaviourSingleton<SoundManager>.Instance.StopPlayingGameMusic();
-                    ((MenuManager)(object)zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance).AdditionalBackgrounds.SetActive(true);
+                    ((MenuManager)zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance).AdditionalBackgrounds.SetActive(true);
                     zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate {
                         zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.FullyLoaded(true);
                     });
                 }
                 else {
                     MonoBehaviourSingleton<SoundManager>.Instance.StopPlayingGameMusic();
-                    ((MenuManager)(object)zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance).AdditionalBackgrounds.SetActive(true);
+                    ((MenuManager)zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance).AdditionalBackgrounds.SetActive(true);
                     zfMonoBehaviourSingleton<zfTransitionQueueManager>.Instance.Play("ExitSideBars", delegate {
                         zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.FullyLoaded(false);
                         zfMonoBehaviourSingleton<MenuScreenManagerBase<Game, Player, Statistics>>.Instance.RunningClicked();
