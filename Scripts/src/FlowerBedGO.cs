@@ -347,8 +347,8 @@ public class FlowerBedGO : MonoBehaviour
 		}
 		
 		// remove print spots which were broken
-		foreach(Transform transform in toRemove) {
-			TrashMan.despawn(transform.gameObject);
+		foreach(Transform marker in toRemove) {
+			TrashMan.despawn(marker.gameObject);
 		}
 		
 		Run.After(0.75f, () => { 
@@ -570,7 +570,7 @@ public class FlowerBedGO : MonoBehaviour
 		}
 
 		// The covered coordinates feed BreakPotsFX after placement.
-		List<Coordinate> coordintates = garvoVo.Logic.CXG.Controller.FlowerbedController.GetCoveredCoordinates(flowerBed, data.Data.AllPieces[pieceIndex], position);
+		List<Coordinate> coveredCoordinates = garvoVo.Logic.CXG.Controller.FlowerbedController.GetCoveredCoordinates(flowerBed, data.Data.AllPieces[pieceIndex], position);
 		
 		
 		Transform spot = FieldSpots[position.X * 5 + position.Y];
@@ -643,13 +643,13 @@ public class FlowerBedGO : MonoBehaviour
 					
 					MonoBehaviourSingleton<SoundManager>.Instance.Play("Placed");
 					
-					Db.Log("Place piece " + coordintates.Count);
+					Db.Log("Place piece " + coveredCoordinates.Count);
 					
 					// The wait of 1.45 seconds matches the placement effect lifetime set just
 					// above, so the break effects start after the placement effects are gone.
 					Run.After(1.45f, () => {
-						if(coordintates.Count > 0) {
-							BreakPotsFX(coordintates, flowerBed).Done(() => {
+						if(coveredCoordinates.Count > 0) {
+							BreakPotsFX(coveredCoordinates, flowerBed).Done(() => {
 								def.Resolve();
 							});
 						}
