@@ -148,12 +148,12 @@ public class FlowerbedMinimap : MonoBehaviour
         foreach (Transform child in transform)
             children.Add(child.gameObject);
 
-        var shrink = TrashMan.spawn(Prefabholder.Instance.GetMinimapBlock());
-        shrink.transform.SetParent(transform);
-        shrink.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
-        shrink.transform.localScale = Vector3.zero;
+        var block = TrashMan.spawn(Prefabholder.Instance.GetMinimapBlock());
+        block.transform.SetParent(transform);
+        block.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
+        block.transform.localScale = Vector3.zero;
         Db.Log("Discard Flowerbed!!!!");
-        Go.to(shrink.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(1f).onComplete(
+        Go.to(block.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(1f).onComplete(
             a =>
             {
                 for (int i = 0; i < children.Count; i++)
