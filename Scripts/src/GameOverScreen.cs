@@ -68,30 +68,30 @@ public class GameOverScreen : zfMonoBehaviourSingleton<GameOverScreen> {
     /// earliest remaining player. Dropped-out players (-1) are still above the -10 start, so they
     /// land last.
     /// </summary>
-    private List<Player> SortByScore(Dictionary<System.Guid, Player> player) {
-        List<Player> players1 = new List<Player>();
+    private List<Player> SortByScore(Dictionary<System.Guid, Player> players) {
+        List<Player> remaining = new List<Player>();
 
-        foreach (var pair in player)
-            players1.Add(pair.Value);
+        foreach (var pair in players)
+            remaining.Add(pair.Value);
 
         List<Player> sorted = new List<Player>();
 
-        while (sorted.Count < player.Count) {
+        while (sorted.Count < players.Count) {
 
             float highScore = -10;
             int index = -1;
 
-            for (int i = 0; i < players1.Count; i++) {
-                float[] list = GetPoints(players1[i]);
+            for (int i = 0; i < remaining.Count; i++) {
+                float[] points = GetPoints(remaining[i]);
 
-                if (list[3] > highScore) { 
-                    highScore = list[3];
+                if (points[3] > highScore) { 
+                    highScore = points[3];
                     index = i;
                 }
             }
 
-            sorted.Add(players1[index]);
-            players1.RemoveAt(index);
+            sorted.Add(remaining[index]);
+            remaining.RemoveAt(index);
         }
 
         return sorted;
