@@ -79,7 +79,7 @@ public class MiceAnimator : zfMonoBehaviourSingleton<MiceAnimator>
 	/// Spawn spots just off the left and right edges. Escaping critters head back to the spot
 	/// matching their index.
 	/// </summary>
-	private List<Vector3> Startingpos = new List<Vector3>
+	private List<Vector3> startingPositions = new List<Vector3>
 	{
 		new Vector3(-17, 0.25f, 0),
 		new Vector3(-17, 0.25f, 5),
@@ -214,7 +214,7 @@ public class MiceAnimator : zfMonoBehaviourSingleton<MiceAnimator>
 				 data.GameObject = TrashMan.spawn(MousePrefab); 
 			}
 
-			// Index is the position within this batch, so it is a valid Startingpos index only
+			// Index is the position within this batch, so it is a valid startingPositions index only
 			// while the amount is at most 12.
 			data.index = i;
 			
@@ -225,7 +225,7 @@ public class MiceAnimator : zfMonoBehaviourSingleton<MiceAnimator>
 
 			// Each critter in a batch takes the start position of its index, so more than 12 per
 			// call would run past the list.
-			data.GameObject.transform.localPosition = Startingpos[i];
+			data.GameObject.transform.localPosition = startingPositions[i];
 			if (Mice.Count == 13)
 			{
 				data.GameObject.transform.localScale = SheepPrefab.transform.localScale;
@@ -255,7 +255,7 @@ public class MiceAnimator : zfMonoBehaviourSingleton<MiceAnimator>
 	{
 		if (escape) // has priority over waiting to
 		{
-			Vector3 distance = Startingpos[mouseAnimationData.index] -
+			Vector3 distance = startingPositions[mouseAnimationData.index] -
 			                   mouseAnimationData.GameObject.transform.localPosition;
 			
 			// Turns the critter's up axis toward its start spot and moves at five times its speed.
@@ -279,10 +279,10 @@ public class MiceAnimator : zfMonoBehaviourSingleton<MiceAnimator>
 		{
 			if (!mouseAnimationData.Waiting)
 			{
-				int waitinChange = Random.Range(0, 100);
+				int waitRoll = Random.Range(0, 100);
 				// Rolling above waitChance starts a pause, so a higher waitChance means fewer
 				// pauses. Otherwise the critter only turns.
-				if (waitinChange > waitChance)
+				if (waitRoll > waitChance)
 				{
 					mouseAnimationData.Waiting = true;
 				}
