@@ -27,13 +27,13 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 
 		for (int i = 0; i < 20; i++)
 		{
-			Transform catSpotTranslate = catHolder.GetChild(i);
+			Transform catSpotTransform = catHolder.GetChild(i);
 			CatSpots[i] = new CatSpot();
 			CatSpots[i].Cat = new GameObject[4];
-			CatSpots[i].Cat[0] = catSpotTranslate.GetChild(0).gameObject;
-			CatSpots[i].Cat[1] = catSpotTranslate.GetChild(1).gameObject;
-			CatSpots[i].Cat[2] = catSpotTranslate.GetChild(2).gameObject;
-			CatSpots[i].Cat[3] = catSpotTranslate.GetChild(3).gameObject;
+			CatSpots[i].Cat[0] = catSpotTransform.GetChild(0).gameObject;
+			CatSpots[i].Cat[1] = catSpotTransform.GetChild(1).gameObject;
+			CatSpots[i].Cat[2] = catSpotTransform.GetChild(2).gameObject;
+			CatSpots[i].Cat[3] = catSpotTransform.GetChild(3).gameObject;
 		}
 	}
 
@@ -180,13 +180,13 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 				numSpotsWithCats = 20;
 			} 
 
-			int offhalles = 0; 
+			int skippedSpots = 0; 
 			for (int i = 0; i < numSpotsWithCats; ++i)
 			{
 				
 				// The index wraps modulo 20 before and after the skip step, because the skip
 				// itself can push 19 past the end.
-				int spotIndex = startindex + i + offhalles;
+				int spotIndex = startindex + i + skippedSpots;
 
 				if (spotIndex >= 20)
 				{
@@ -195,12 +195,12 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 				
 				if (numPlayer < 4)
 				{
-					// Each skipped spot adds to offhalles, so every later index shifts by one
+					// Each skipped spot adds to skippedSpots, so every later index shifts by one
 					// more.
 					if (spotIndex == 4 || spotIndex == 9 || spotIndex == 14 || spotIndex == 19)
 					{
 						spotIndex++;
-						offhalles++;	
+						skippedSpots++;	
 					}
 				}
 				
@@ -338,11 +338,11 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 
 	public TileGO GetDragPiece(int pieceID)
 	{
-		foreach (TileGO dpmb in GetComponentsInChildren<TileGO>())
+		foreach (TileGO tile in GetComponentsInChildren<TileGO>())
 		{
-			if (dpmb.PieceIndex == pieceID)
+			if (tile.PieceIndex == pieceID)
 			{
-				return dpmb;
+				return tile;
 			}
 		}
 		
@@ -358,9 +358,9 @@ public class NurseryManager : zfMonoBehaviourSingleton<NurseryManager>
 		GameData<Game,Player,Statistics> data = GameHolder.Instance.GetCurrentGameData();
 		List<int> piecesFromCurrentGardnerPos = NurseryController.GetPiecesFromCurrentGardnerPos(data.Data.Nursery);
 		
-		foreach (TileGO dpmb in GetComponentsInChildren<TileGO>())
+		foreach (TileGO tile in GetComponentsInChildren<TileGO>())
 		{
-			dpmb.GetComponent<PuzzlePieceDragHandler>().enabled = piecesFromCurrentGardnerPos.Contains(dpmb.PieceIndex) && !data.Data.Placed && data.Data.GamePhase == GamePhase.PlantingPhase && data.LocalPlayers.Contains(data.Data.CurrentPlayer);
+			tile.GetComponent<PuzzlePieceDragHandler>().enabled = piecesFromCurrentGardnerPos.Contains(tile.PieceIndex) && !data.Data.Placed && data.Data.GamePhase == GamePhase.PlantingPhase && data.LocalPlayers.Contains(data.Data.CurrentPlayer);
 		}
 	}
 }
