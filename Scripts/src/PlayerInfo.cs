@@ -318,16 +318,16 @@ public class PlayerInfo : MonoBehaviour {
         this.Show().Done(() => {
             // The wait grows with the button count. Example: three buttons wait 0.5 + 3 × 0.5 +
             // 0.5 = 2.5 × GUIMovementDuration before resolving.
-            float d = ParameterHolder.Instance.GUIMovementDuration * 0.5f;
+            float delay = ParameterHolder.Instance.GUIMovementDuration * 0.5f;
             for (int index = 0; index < animButtons.Count; index++) {
                 Button b = animButtons[index];
                 Go.to(b.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(1f, false).setEaseType(GoEaseType.ExpoInOut).setDelay(ParameterHolder.Instance.GUIMovementDuration * (1f - index * 0.5f)).onComplete(_ => {
                     b.enabled = true;
                 }));
-                d += ParameterHolder.Instance.GUIMovementDuration * 0.5f;
+                delay += ParameterHolder.Instance.GUIMovementDuration * 0.5f;
             }
-            d += ParameterHolder.Instance.GUIMovementDuration * 0.5f;
-            Run.After(d, () => {
+            delay += ParameterHolder.Instance.GUIMovementDuration * 0.5f;
+            Run.After(delay, () => {
                 if (isLocal) {
                     zfMonoBehaviourSingleton<TutorialScreenManager>.Instance.ShowTooltip(4);
                 }
@@ -371,9 +371,9 @@ public class PlayerInfo : MonoBehaviour {
         }
         playerId = player.Id;
         Show().Done(() => {
-            for (int key = 0; key < animButtons.Count; key++) {
-                Button b = animButtons[key];
-                Go.to(b.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(1f, false).setEaseType(GoEaseType.ExpoInOut).setDelay(ParameterHolder.Instance.GUIMovementDuration * (1f - key * 0.5f)).onComplete(_ => {
+            for (int i = 0; i < animButtons.Count; i++) {
+                Button b = animButtons[i];
+                Go.to(b.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(1f, false).setEaseType(GoEaseType.ExpoInOut).setDelay(ParameterHolder.Instance.GUIMovementDuration * (1f - i * 0.5f)).onComplete(_ => {
                     b.enabled = true;
                 }));
             }
@@ -418,34 +418,34 @@ public class PlayerInfo : MonoBehaviour {
         // The step is the pending points, or a fixed -2 (pots) or -1 (covers) when retracting.
         // Clamping keeps it on the track. Example: slot 12 plus 5 points with maxIndex 15 lands on
         // 15.
-        int b = scorePot ? potPoints : coverPoints;
+        int step = scorePot ? potPoints : coverPoints;
         if (retract) {
-            b = scorePot ? -2 : -1;
+            step = scorePot ? -2 : -1;
         }
-        int catTreshold = scorePot ? 7 : 4;
-        int parentIndex = Mathf.Clamp(oldParentIndex + b, 0, maxIndex);
+        int catThreshold = scorePot ? 7 : 4;
+        int parentIndex = Mathf.Clamp(oldParentIndex + step, 0, maxIndex);
         Debug.Log("Move Cube " + index + " ScorePot: " + scorePot + " from " + oldParentIndex + " to " + parentIndex);
         Transform marker = scorePot ? potMarkers[index] : coverMarkers[index];
-        Transform c = scorePot ? potTransforms[parentIndex] : coverTransforms[parentIndex];
+        Transform target = scorePot ? potTransforms[parentIndex] : coverTransforms[parentIndex];
         Image markerImg = marker.GetComponent<Image>();
         // The old slot's layout is frozen so it does not shuffle while a clone of the marker flies
         // from the old position.
         HorizontalLayoutGroup layout = marker.parent.GetComponent<HorizontalLayoutGroup>();
         layout.enabled = false;
-        GameObject animator = TrashMan.spawn(marker.gameObject, new Vector3(), new Quaternion());
-        animator.transform.SetParent(marker.parent);
-        animator.transform.localPosition = marker.localPosition;
-        animator.transform.localScale = marker.localScale;
+        GameObject flyingMarker = TrashMan.spawn(marker.gameObject, new Vector3(), new Quaternion());
+        flyingMarker.transform.SetParent(marker.parent);
+        flyingMarker.transform.localPosition = marker.localPosition;
+        flyingMarker.transform.localScale = marker.localScale;
         // The real marker moves to its target at once but stays hidden until the clone arrives.
-        marker.SetParent(c);
+        marker.SetParent(target);
         // Keeps the marker order by index within a slot, capped to the slot's last child.
-        marker.SetSiblingIndex(Mathf.Min(index, c.childCount - 1));
+        marker.SetSiblingIndex(Mathf.Min(index, target.childCount - 1));
         markerImg.enabled = false;
         animating = true;
-        for (int key = 0; key < animButtons.Count; key++) {
-            Button j = animButtons[key];
-            j.enabled = false;
-            Go.to(j.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(0f, false).setEaseType(GoEaseType.ExpoInOut).setDelay(ParameterHolder.Instance.GUIMovementDuration * (key * 0.5f)));
+        for (int i = 0; i < animButtons.Count; i++) {
+            Button button = animButtons[i];
+            button.enabled = false;
+            Go.to(button.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().scale(0f, false).setEaseType(GoEaseType.ExpoInOut).setDelay(ParameterHolder.Instance.GUIMovementDuration * (i * 0.5f)));
         }
         // marker.position is read only after this delay, once the marker sits under its new
         // parent.
@@ -462,26 +462,26 @@ public class PlayerInfo : MonoBehaviour {
             } else {
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("MarkerBlue");
             }
-            Go.to(animator.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().position(marker.position, false).setEaseType(GoEaseType.ExpoInOut).onComplete(_ => {
+            Go.to(flyingMarker.transform, ParameterHolder.Instance.GUIMovementDuration, new GoTweenConfig().position(marker.position, false).setEaseType(GoEaseType.ExpoInOut).onComplete(_ => {
                 markerImg.enabled = true;
-                TrashMan.despawn(animator);
+                TrashMan.despawn(flyingMarker);
                 layout.enabled = true;
                 // A cat is earned only when a move crosses upward from below slot 7 (pots) or slot
                 // 4 (covers).
-                if (oldParentIndex < catTreshold && parentIndex >= catTreshold) {
+                if (oldParentIndex < catThreshold && parentIndex >= catThreshold) {
                     AddCat();
                 }
                 // The step in slots becomes a change in points. Entering or leaving the last slot
                 // adds or removes 4 for pots, or 2 for covers before the later doubling. This
                 // matches the 20 that GetPoints gives the last slot when it is slot 16 or slot 8.
                 // Example: pots 13 to 16 give 3 + 4 = 7, so the value goes from 13 to 20.
-                int d = parentIndex - oldParentIndex;
+                int change = parentIndex - oldParentIndex;
                 if (retract) {
                     if (oldParentIndex == maxIndex) {
-                        d = scorePot ? d - 4 : d - 2;
+                        change = scorePot ? change - 4 : change - 2;
                     }
                 } else if (parentIndex == maxIndex) {
-                    d = scorePot ? d + 4 : d + 2;
+                    change = scorePot ? change + 4 : change + 2;
                 }
                 int[] points = GetPoints(player);
                 // Runs when the move is done. A retract with track selection first reports the
@@ -502,9 +502,9 @@ public class PlayerInfo : MonoBehaviour {
                     animating = false;
                 };
                 if (scorePot) {
-                    // points comes from the model before the move, so d is added on top of it.
-                    tempTotal = points[0] + points[1] + points[2] + d;
-                    potScore.text = points[0] + d + string.Empty;
+                    // points comes from the model before the move, so change is added on top of it.
+                    tempTotal = points[0] + points[1] + points[2] + change;
+                    potScore.text = points[0] + change + string.Empty;
                     // When cover points are still pending, the panel stays open for a cover move.
                     // Otherwise scoring ends here and the panel closes.
                     if (coverPoints <= 0) {
@@ -526,9 +526,9 @@ public class PlayerInfo : MonoBehaviour {
                 } else {
                     // Cover slots are worth two points each, so the point change doubles. A cover
                     // move always ends scoring.
-                    d *= 2;
-                    tempTotal += d;
-                    coverScore.text = points[1] + d + string.Empty;
+                    change *= 2;
+                    tempTotal += change;
+                    coverScore.text = points[1] + change + string.Empty;
                     Run.After(ParameterHolder.Instance.GUIMovementDuration * 2f, () => {
                         MainGameScreenManager.Instance.ScoringDone();
                         waitForScoring = false;
@@ -574,8 +574,7 @@ public class PlayerInfo : MonoBehaviour {
         int parentIndex = flowerPot ? player.FlowerpotsScorers[index] : player.PlantCoversScorers[index];
         int oldParentIndex = parentIndex - amount;
         int maxIndex = flowerPot ? (this.potTransforms.Length - 1) : (this.coverTransforms.Length - 1);
-        int d = amount;
-        int catTreshold = flowerPot ? 7 : 4;
+        int catThreshold = flowerPot ? 7 : 4;
         Debug.Log(string.Concat(new object[]
         {
             "Move Cube ",
@@ -593,10 +592,10 @@ public class PlayerInfo : MonoBehaviour {
         HorizontalLayoutGroup layout = marker.parent.GetComponent<HorizontalLayoutGroup>();
         // Same clone-and-fly steps as AdvanceCube, with a tween twice as long.
         layout.enabled = false;
-        GameObject animator = TrashMan.spawn(marker.gameObject, default(Vector3), default(Quaternion));
-        animator.transform.SetParent(marker.parent);
-        animator.transform.localPosition = marker.localPosition;
-        animator.transform.localScale = marker.localScale;
+        GameObject flyingMarker = TrashMan.spawn(marker.gameObject, default(Vector3), default(Quaternion));
+        flyingMarker.transform.SetParent(marker.parent);
+        flyingMarker.transform.localPosition = marker.localPosition;
+        flyingMarker.transform.localScale = marker.localScale;
         marker.SetParent(target);
         marker.SetSiblingIndex(Mathf.Min(index, target.childCount - 1));
         markerImg.enabled = false;
@@ -622,16 +621,16 @@ public class PlayerInfo : MonoBehaviour {
             {
                 MonoBehaviourSingleton<SoundManager>.Instance.Play("MarkerBlue");
             }
-            Go.to(animator.transform, ParameterHolder.Instance.GUIMovementDuration * 2f, new GoTweenConfig().position(marker.position, false).setEaseType(GoEaseType.ExpoInOut).onComplete(delegate(AbstractGoTween a)
+            Go.to(flyingMarker.transform, ParameterHolder.Instance.GUIMovementDuration * 2f, new GoTweenConfig().position(marker.position, false).setEaseType(GoEaseType.ExpoInOut).onComplete(delegate(AbstractGoTween a)
             {
                 markerImg.enabled = true;
-                TrashMan.despawn(animator);
+                TrashMan.despawn(flyingMarker);
                 layout.enabled = true;
-                if (oldParentIndex < catTreshold && parentIndex >= catTreshold)
+                if (oldParentIndex < catThreshold && parentIndex >= catThreshold)
                 {
                     this.AddCat();
                 }
-                int change = d;
+                int change = amount;
                 if (this.retract)
                 {
                     if (oldParentIndex == maxIndex)
@@ -694,22 +693,22 @@ public class PlayerInfo : MonoBehaviour {
     /// Returns { pot points, cover points, beehives }, using the same slot values as UpdateInfo.
     /// </summary>
     private int[] GetPoints(Player player) {
-        int i = 0;
-        int j = 0;
+        int pots = 0;
+        int covers = 0;
         int playerBeehives = player.Beehives;
         for (int index = 0; index < 3; index++) {
             if (player.FlowerpotsScorers[index] == potTransforms.Length - 1) {
-                i += 20;
+                pots += 20;
             } else {
-                i += player.FlowerpotsScorers[index];
+                pots += player.FlowerpotsScorers[index];
             }
             if (player.PlantCoversScorers[index] == coverTransforms.Length - 1) {
-                j += 20;
+                covers += 20;
             } else {
-                j += player.PlantCoversScorers[index] * 2;
+                covers += player.PlantCoversScorers[index] * 2;
             }
         }
-        return new []{i, j, playerBeehives};
+        return new []{pots, covers, playerBeehives};
     }
 
     private void AddCat() {
