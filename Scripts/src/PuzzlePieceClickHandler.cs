@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 public class PuzzlePieceClickHandler : MonoBehaviour, IPointerClickHandler {
 
-    private int fieldIndex;
+    private int pieceId;
     private bool blocked;
     private PlayerInfo info;
     private FlowerBedGO flowerBed;
@@ -17,11 +17,11 @@ public class PuzzlePieceClickHandler : MonoBehaviour, IPointerClickHandler {
 
     /// <summary>
     /// Setup also clears blocked, so a reused piece can be removed again after being set up for a
-    /// new field.
+    /// new piece.
     /// </summary>
-    public void Setup(int id, PlayerInfo info, FlowerBedGO flowerbed)
+    public void Setup(int pieceId, PlayerInfo info, FlowerBedGO flowerbed)
     {
-        fieldIndex = id;
+        this.pieceId = pieceId;
         flowerBed = flowerbed;
         this.blocked = false;
         this.info = info;
@@ -42,20 +42,20 @@ public class PuzzlePieceClickHandler : MonoBehaviour, IPointerClickHandler {
         // Set before the removal starts so repeated taps during the fly-out animation do nothing.
         blocked = true;
 
-        // Field 0 or 1 gives fly type 2; fields 2, 3 or 24 give 1; every other field keeps 0.
-        int flyType = 0;
-        if (fieldIndex == 0 || fieldIndex == 1)
-            flyType = 2;
-        else if (fieldIndex == 2 || fieldIndex == 3 || fieldIndex == 24)
-            flyType = 1;
+        // Piece 0 or 1 gives point type 2; pieces 2, 3 or 24 give 1; every other piece keeps 0.
+        int pointType = 0;
+        if (pieceId == 0 || pieceId == 1)
+            pointType = 2;
+        else if (pieceId == 2 || pieceId == 3 || pieceId == 24)
+            pointType = 1;
 
 
-        flowerBed.RemovePiece(transform.parent, 0, info, flyType);
+        flowerBed.RemovePiece(transform.parent, 0, info, pointType);
         // The player's piece data is cleaned up only halfway through the GUI movement, after the
         // visual removal has begun.
         Run.After(zfMonoBehaviourSingleton<ParameterHolder>.Instance.GUIMovementDuration * 0.5f, () =>
         {
-            info.CleanUpPiece(fieldIndex);
+            info.CleanUpPiece(pieceId);
         });
     }
 
