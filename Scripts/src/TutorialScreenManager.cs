@@ -82,10 +82,10 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
 	/// <summary>
 	/// The block parameter enables the full-screen Blocker. The field this.block stores its
 	/// inverse, so Clicked ignores taps exactly when no blocker is shown. startstep offsets the
-	/// step counter, and a possuufix of "Hidden" loads the text without playing an enter
+	/// step counter, and a transitionSuffix of "Hidden" loads the text without playing an enter
 	/// transition.
 	/// </summary>
-	public void Show(int tutorialstep, int totalsteps,bool block, bool michael, int startstep=0, string possuufix=""){
+	public void Show(int tutorialstep, int totalsteps,bool block, bool michael, int startstep=0, string transitionSuffix=""){
 		this.block = !block;
 		ExitButton.SetActive(true);
 		Michael.SetActive(michael);
@@ -107,8 +107,8 @@ public class TutorialScreenManager : zfMonoBehaviourSingleton<TutorialScreenMana
 			zfMonoBehaviourSingleton<TopPanelManager>.Instance.SetTutorialState((tutorialstep + 1 - startstep).ToString() + "/" + (totalsteps - startstep).ToString());
 			
 			Shown = true;
-			if(possuufix != "Hidden") {
-				tweener.StartTransition("Enter" + possuufix);
+			if(transitionSuffix != "Hidden") {
+				tweener.StartTransition("Enter" + transitionSuffix);
 			}
 		});
 	}
