@@ -86,8 +86,8 @@ namespace Assets.Scripts.Commands
                 new PlayerIdNamePic() { Id = player, Name = nameOfHumanPlayer},
                 new PlayerIdNamePic() { Id = playerAI, Name = "Alfred"}
             };
-            // The game length is 15 * 60000 = 900000, which is 15 minutes if the unit is
-            // milliseconds.
+            // The turn time is 15 * 60000 = 900000, passed as turnTimeInMinutes, so each turn is
+            // allowed 900000 minutes (625 days).
             GameHolder._.Games [gameid] = new GameData<Game, Player, Statistics>()
             {
                 Data = GameLogicController.CreateNewGame(garvoVo.BaseLogic.BaseModel.GameType.Single, gameid, 15 * 60000, listPlayersName, CustomGameTimeoutMode.OneFinished),
