@@ -38,8 +38,8 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
     {
         var posArray = new Vector2[children.Count];
 
-        var boundarys = PathContent.GetComponent<RectTransform>().sizeDelta.x;
-        var startPos = boundarys * -0.5f;
+        var contentWidth = PathContent.GetComponent<RectTransform>().sizeDelta.x;
+        var startPos = contentWidth * -0.5f;
         for (int i = 0; i < children.Count; i++)
         {
             var rect = children[i].GetComponent<RectTransform>();
@@ -48,7 +48,7 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
             startPos += rect.sizeDelta.x * 0.5f;
         }
 
-        var remainSpace = (boundarys * 0.5f) - startPos;
+        var remainSpace = (contentWidth * 0.5f) - startPos;
         var offset = Mathf.Min(remainSpace / (children.Count - 1), 100);
         for (int i = 0; i < children.Count; i++)
         {
@@ -79,7 +79,7 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
         {
             // The tile prefab is spawned only to take its first child. The child moves into
             // PathContent and the wrapper goes back to the pool.
-            var copy = TrashMan.spawn(Prefabholder.@_.GetTileImagePrefab(p));
+            var copy = TrashMan.spawn(Prefabholder._.GetTileImagePrefab(p));
             var child = copy.transform.GetChild(0);
             child.transform.SetParent(PathContent);
             tmpTransforms.Add(child);
@@ -245,7 +245,7 @@ public class GameInfoManager : zfMonoBehaviourSingleton<GameInfoManager>
             if (nr >= 4 - pieceCount)
             {
                 Db.Log("HidePiece");
-                var copy = TrashMan.spawn(Prefabholder.@_.GetTileImagePrefab(p));
+                var copy = TrashMan.spawn(Prefabholder._.GetTileImagePrefab(p));
                 var child = copy.transform.GetChild(0);
                 child.transform.SetParent(PathContent);
                 tmpTransforms.Add(child);

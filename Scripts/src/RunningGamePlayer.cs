@@ -29,10 +29,10 @@ public class RunningGamePlayer: MonoBehaviour
 		if (player.Name.Contains("("))
 		{
 			var name = ParameterHolder.TrimAIName(player.Name);
-			if (zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames.Contains(name))
+			if (zfMonoBehaviourSingleton<ParameterHolder>._.AINames.Contains(name))
 			{
-				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames,name);
-				player.ImageUrl = "AI_"+aiName;
+				int aiIndex = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
+				player.ImageUrl = "AI_"+aiIndex;
 			}
 		}
 		
@@ -61,10 +61,10 @@ public class RunningGamePlayer: MonoBehaviour
 		if (playername.Contains("("))
 		{
 			var name = ParameterHolder.TrimAIName(playername);
-			if (zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames.Contains(name))
+			if (zfMonoBehaviourSingleton<ParameterHolder>._.AINames.Contains(name))
 			{
-				int aiName = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>.@_.AINames,name);
-				imageurl = "AI_"+aiName;
+				int aiIndex = Array.IndexOf(zfMonoBehaviourSingleton<ParameterHolder>._.AINames,name);
+				imageurl = "AI_"+aiIndex;
 			}
 		}
 		

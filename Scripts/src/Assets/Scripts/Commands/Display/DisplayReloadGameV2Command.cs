@@ -28,13 +28,12 @@ namespace Assets.Scripts.Commands.Display
              ReloadMessageManager.HandleMessage(action);
          }
 
-         protected override Game CreateGameFromAddtionalData(Game game)
+         protected override Game CreateGameFromAdditionalData(Game game)
          {
              // Rebuilds a fresh game from the parameters it was created with, including its random
              // seed, so the reload starts from the same settings.
              var additionaldata = (CXGAdditionalData)game.NetworkGameInfos.AdditionalGameData;
-             var newgame = GameLogicController.CreateNewGame(additionaldata.GameType, additionaldata.GameId, additionaldata.TurnTimeInMinutes, additionaldata.SortedPlayerNamePairs, additionaldata.CustomGameTimeoutMode, additionaldata.RandomSeed);
-             return newgame;
+             return GameLogicController.CreateNewGame(additionaldata.GameType, additionaldata.GameId, additionaldata.TurnTimeInMinutes, additionaldata.SortedPlayerNamePairs, additionaldata.CustomGameTimeoutMode, additionaldata.RandomSeed);
          }
 
          protected override void StartGame(Game game)
@@ -44,7 +43,7 @@ namespace Assets.Scripts.Commands.Display
              new GameLogicController().StartGame(game, new CXGDummyMessageManager());
          }
 
-         protected override void AdditonalSetup()
+         protected override void AdditionalSetup()
          {
              ((MenuManager)MenuManager.Instance).AdditionalBackgrounds.SetActive(false);
          }
